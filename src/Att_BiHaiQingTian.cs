@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class Att_BiHaiQingTian : MonoBehaviour {
+
+    public string jinengTxt;
+    public Color jinengcolor;
+
+    public float CD;
+    public float chixuSJ;
+    float t;
+    public Text _cdTimeTxt;
+    public GameObject ptgj;
+    public GameObject hxgj;
+    public Button anniu;
+    public GameObject cavnasUI;
+    public GameObject _audio;
+
+	void Start () {
+        ptgj.SetActive(true);
+        hxgj.SetActive(false);
+	}
+	
+	void Update () {
+        // ptgj returns once t falls to chixuSJ, so hxgj stays active for CD minus chixuSJ seconds;
+        // e.g. CD 10, chixuSJ 7 gives 3 seconds.
+        if (t<=chixuSJ)
+        {
+            ptgj.SetActive(true);
+            hxgj.SetActive(false);
+        }
+        if (t<=0)
+        {
+            t = 0;
+            anniu.interactable = true;
+            _cdTimeTxt.text = string.Empty;
+        }
+        else
+        {
+            t -= Time.deltaTime;
+            anniu.interactable = false;
+            _cdTimeTxt.GetComponent<Text>().text = t.ToString("0.0");
+        } //CD时间
+	}
+
+    public void TouchDown()
+    {
+
+        // Only while cooldown is over: shows the skill text and sound, restarts t at CD and swaps
+        // ptgj for hxgj.
+        if (t<=0)
+        {
+            GameObject temp = Instantiate(Resources.Load("技能Txt")) as GameObject;
+            temp.GetComponent<Text>().text = jinengTxt;
+            temp.GetComponent<Text>().color = jinengcolor;
+            temp.transform.SetParent(cavnasUI.transform);
+
+            GameObject audio = (GameObject)Instantiate(_audio);
+            audio.SetActive(true);
+            Destroy(audio, 5);
+
+            temp.transform.localScale = new Vector3(0, 0, 0);
+            Destroy(temp, 5.0f);
+
+            t = CD;
+
+            ptgj.SetActive(false);
+            hxgj.SetActive(true);
+        }
+
+
+    }
+}

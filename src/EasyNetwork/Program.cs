@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace EasyNetwork
+{
+	class Program
+	{
+		public static void Main (string[] args)
+		{
+		}
+	}
+}

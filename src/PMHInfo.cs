@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PMHInfo {
+
+    public string _name;
+    public string _jiage;
+    public YaoLing _yaoling;
+}
