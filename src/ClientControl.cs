@@ -33,6 +33,10 @@ public class ClientControl : MonoBehaviour {
     /// 战斗类型
     /// </summary>
     public static string gameType;
+    /// <summary>
+    /// 服务器地址
+    /// </summary>
+    public static string serverIP = "203.0.113.10";
 
     // Use this for initialization
     void Awake() {
@@ -52,7 +56,7 @@ public class ClientControl : MonoBehaviour {
     }
 
     public void Start() {
-        EZN.Join(7382, "203.0.113.10");
+        EZN.Join(7382, serverIP);
     }
 
     private void OnEnable() {

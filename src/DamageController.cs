@@ -1,7 +1,6 @@
 using UnityEngine;
 using EasyNetwork.Framework;
 using EasyNetwork.Utils;
-using EasyNetwork.Attributes;
 
 public class DamageController : MonoBehaviour {
 	public static DamageController Instance;

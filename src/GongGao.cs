@@ -26,7 +26,7 @@ public class GongGao : MonoBehaviour {
     }
     IEnumerator Load() {
         yield return new WaitForSeconds(0.5f);
-        WWW www = new WWW("http://203.0.113.10:8080/notice/GFXM.jpg");
+        WWW www = new WWW("http://" + ClientControl.serverIP + ":8080/notice/GFXM.jpg");
         yield return www;
         msg.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
     }

@@ -36,7 +36,7 @@ public class JYHControl : MonoBehaviour {
 
     IEnumerator LoadPMHURL()
     {
-        WWW _www = new WWW("http://203.0.113.10:8090/拍卖行.txt");
+        WWW _www = new WWW("http://" + ClientControl.serverIP + ":8090/拍卖行.txt");
         yield return _www;
         findMsg.text = string.Empty;
         pmMsg = JsonMapper.ToObject<List<PMHInfo>>(_www.text);

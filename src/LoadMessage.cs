@@ -199,7 +199,7 @@ public class LoadMessage : MonoBehaviour {
 
     IEnumerator LoadFBURL()
     {
-        WWW loadTxt = new WWW("http://203.0.113.10:8090/副本.txt");
+        WWW loadTxt = new WWW("http://" + ClientControl.serverIP + ":8090/副本.txt");
 
         yield return loadTxt;
 

@@ -57,7 +57,7 @@ public class User : MonoBehaviour
 
     IEnumerator LoadGG()
     {
-        WWW www = new WWW("http://203.0.113.10:8080/xiaobao/gg.html");
+        WWW www = new WWW("http://" + ClientControl.serverIP + ":8080/xiaobao/gg.html");
 
         yield return www;
         ggTxt.text = www.text;

@@ -40,7 +40,7 @@ public class YLJS : MonoBehaviour
 
     IEnumerator Load(string str)
     {
-        string url = "http://203.0.113.10:8080/YLJS/" + str + ".jpg";
+        string url = "http://" + ClientControl.serverIP + ":8080/YLJS/" + str + ".jpg";
         WWW www = new WWW(url);
         yield return www;
 

@@ -108,13 +108,13 @@ namespace EasyNetwork
             if (EZNetwork.Protocol == EZNetworkProtocol.Server)
             {
                 
-                var data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZNetworkProtocol.RPC), (uint)(EZNetworkCommand.ClientPropertiesSync), netMsg.conn.connectionId);
+                var data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_PROPERTIES), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZNetworkProtocol.RPC), (uint)(EZNetworkCommand.AssignId), netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_ID), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZNetworkProtocol.RPC), (uint)(EZNetworkCommand.ServerPropertySync), netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_SERVER_PROPERTIES), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZNetworkProtocol.RPC), (uint)(EZNetworkCommand.ClientIDListSync), netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_CONNECTIONS), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
                 EZServerProcessor.BroadcastConnected(netMsg.conn.connectionId);
             }
@@ -188,7 +188,7 @@ namespace EasyNetwork
         #region message_functions
         public void FireOnMessageReceived (EZNetworkMessage msg, int connectionId)
         {
-            if (msg.command == (uint)EZNetworkCommand.Broadcast)
+            if (msg.command == (uint)EZCommands.MESSAGE)
             {
                 if (OnMessageReceived != null && msg != null)
                 {

@@ -213,7 +213,7 @@ namespace EasyNetwork.Framework
             {
                 int first = connectionsIds[0];
 
-                if (protocol == (uint)EZNetworkProtocol.MulticastRPC)
+                if (protocol == (uint)EZProtocols.SPECIFIED_USERS)
                 {
                     ArrayList dT = new ArrayList();
 
@@ -274,7 +274,7 @@ namespace EasyNetwork.Framework
                 {
                     data = new byte[] { };
                 }
-                Send(data, new int[] { CurrentId }, (uint)EZNetworkProtocol.RPC, command, (uint)CurrentId);
+                Send(data, new int[] { CurrentId }, (uint)EZProtocols.GET, command, (uint)CurrentId);
             }
         }
 
@@ -286,7 +286,7 @@ namespace EasyNetwork.Framework
                 {
                     data = new byte[] { };
                 }
-                Send(data, new int[] { connectionId }, (uint)EZNetworkProtocol.RPCTarget, command, (uint)CurrentId);
+                Send(data, new int[] { connectionId }, (uint)EZProtocols.POST, command, (uint)CurrentId);
             }
         }
 
@@ -294,7 +294,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                Send(data, new int[] { CurrentId }, (uint)EZNetworkProtocol.Broadcast, (uint)EZNetworkCommand.Broadcast, (uint)CurrentId);
+                Send(data, new int[] { CurrentId }, (uint)EZProtocols.BROADCAST_ALL, (uint)EZCommands.MESSAGE, (uint)CurrentId);
             }
         }
 
@@ -302,7 +302,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                Send(data, new int[] { CurrentId }, protocol, (uint)EZNetworkCommand.Broadcast, (uint)CurrentId);
+                Send(data, new int[] { CurrentId }, protocol, (uint)EZCommands.MESSAGE, (uint)CurrentId);
             }
         }
 
@@ -310,8 +310,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZNetworkProtocol.MulticastRPC;
-                uint command = (uint)EZNetworkCommand.Broadcast;
+                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
+                uint command = (uint)EZCommands.MESSAGE;
                 Send(data, new int[] { connectionId }, protocol, command, (uint)CurrentId);
             }
         }
@@ -320,8 +320,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZNetworkProtocol.MulticastRPC;
-                uint command = (uint)EZNetworkCommand.Broadcast;
+                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
+                uint command = (uint)EZCommands.MESSAGE;
                 Send(data, connectionIds, protocol, command, (uint)CurrentId);
             }
         }
@@ -330,8 +330,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZNetworkProtocol.MulticastRPC;
-                uint command = (uint)EZNetworkCommand.Broadcast;
+                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
+                uint command = (uint)EZCommands.MESSAGE;
                 Send(IO.ObjectToByteArray(obj), connectionIds, protocol, command, (uint)CurrentId);
             }
         }
@@ -340,8 +340,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZNetworkProtocol.MulticastRPC;
-                uint command = (uint)EZNetworkCommand.Broadcast;
+                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
+                uint command = (uint)EZCommands.MESSAGE;
                 Send(IO.ObjectToByteArray(obj), new int[] { connectionId }, protocol, command, (uint)CurrentId);
             }
         }
@@ -350,7 +350,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint command = (uint)EZNetworkCommand.Broadcast;
+                uint command = (uint)EZCommands.MESSAGE;
                 Send(IO.ObjectToByteArray(obj), new int[] { CurrentId }, protocol, command, (uint)CurrentId);
             }
         }
@@ -409,13 +409,13 @@ namespace EasyNetwork.Framework
 
         public static void AddServerProperty(string name, object obj, bool force = false)
         {
-            uint command = (uint)EZNetworkCommand.AddServerProperty;
+            uint command = (uint)EZCommands.SERVER_PROPERTY_CHANGE;
             if (obj.GetType().IsSerializable)
             {
                 if (force)
                 {
                     _serverProperties[name] = obj;
-                    command = (uint)EZNetworkCommand.ForceServerProperty;
+                    command = (uint)EZCommands.SERVER_PROPERTY_CHANGE_FORCED;
                 }
                 ArrayList dT = new ArrayList();
                 dT.Add(name);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using EasyNetwork.Framework;
+using EasyNetwork.Constants;
 using EasyNetwork.Utils;
 using System.Collections;
 
@@ -11,7 +12,7 @@ namespace EasyNetwork.Processors
         public static void ProcessMessage(EZNetworkMessage msg, int connectionId)
         {
 			msg = ProcessCommand (msg, connectionId);
-			if (msg.command == ProtocolCommand.GET)
+			if (msg.command == EZCommands.MESSAGE)
 				msg = ProcessProtocol (msg, connectionId);
 		}
 		/// <summary>
@@ -25,28 +26,28 @@ namespace EasyNetwork.Processors
 		{
 			switch (msg.command)
 			{
-				case ProtocolCommand.GET:
+				case EZCommands.MESSAGE:
 					break;
-				case ProtocolCommand.GET_CONNECTIONSLIST:
+				case EZCommands.GET_CONNECTIONS:
 				{
 					EZNetwork.Connections.Clear();
 					EZNetwork.SetConnectionList((int[])IO.ByteArrayToObject(msg.Data));
 					
 					break;
 				}
-				case ProtocolCommand.GET_USER_DISCONNECTED:
+				case EZCommands.GET_DISCONNECTED:
 				{
 					EZNetwork.RemoveClient((int)IO.ByteArrayToObject(msg.Data));
 					EZNetwork.myNetwork.FireUserLeftEvent((int)IO.ByteArrayToObject(msg.Data));
 					break;
 				}
-				case ProtocolCommand.GET_USER_CONNECTED:
+				case EZCommands.GET_CONNECTED:
 				{
 					EZNetwork.AddClient((int)IO.ByteArrayToObject(msg.Data));
 					EZNetwork.myNetwork.FireUserJoinedEvent((int)IO.ByteArrayToObject(msg.Data));
 					break;
 				}
-				case ProtocolCommand.GETID:
+				case EZCommands.GET_ID:
 				{
 					int id = (int)IO.ByteArrayToObject(msg.Data);
 					if (id != EZNetwork.CurrentId)
@@ -55,32 +56,32 @@ namespace EasyNetwork.Processors
 					}
 					break;
 				}
-				case ProtocolCommand.GET_USER_PROPERTY_CHANGED:
+				case EZCommands.PROPERTY_CHANGE:
 				{
 					EZConnection.ApplyPropertyChange(msg.Data, connectionId);
 					break;
 				}
-				case ProtocolCommand.GET_ALL_USER_PROPERTIES:
+				case EZCommands.GET_PROPERTIES:
 				{
 					EZConnection.SetAllProperties(msg.Data);
 					break;
 				}
-				case ProtocolCommand.GET_SERVER_PROPERTY_CHANGED:
+				case EZCommands.SERVER_PROPERTY_CHANGE:
 				{
 					EZNetwork.ApplyServerPropertyChange(msg.Data);
 					break;
 				}
-				case ProtocolCommand.GET_ALL_SERVER_PROPERTIES:
+				case EZCommands.GET_SERVER_PROPERTIES:
 				{
 					EZNetwork.SetAllServerProperties(msg.Data);
 					break;
 				}
-				case ProtocolCommand.GET_USERS_PROPERTIES:
+				case EZCommands.PROPERTY_CHANGE_FORCED:
 				{
 					EZConnection.ApplyPropertyChange(msg.Data, connectionId);
 					break;
 				}
-				case ProtocolCommand.GET_SEVER_PROPERTIES:
+				case EZCommands.SERVER_PROPERTY_CHANGE_FORCED:
 				{
 					EZNetwork.ApplyServerPropertyChange(msg.Data);
 					break;
@@ -101,11 +102,11 @@ namespace EasyNetwork.Processors
 		{
 			switch(msg.protocol)
 			{
-				case ProtocolData.POST:
+				case EZProtocols.POST:
 					break;
-				case ProtocolData.GET:
+				case EZProtocols.GET:
 					break;
-				case ProtocolData.SPECIFIED_USER:
+				case EZProtocols.SPECIFIED_USERS:
 					byte[] dataS = msg.Data;
 					ArrayList list = (ArrayList)IO.ByteArrayToObject (dataS);
 					int[] indicesS = (int[])list[1];

@@ -1,5 +1,6 @@
 using UnityEngine;
 using EasyNetwork.Framework;
+using EasyNetwork.Constants;
 using EasyNetwork.Utils;
 
 namespace EasyNetwork.Processors
@@ -11,32 +12,32 @@ namespace EasyNetwork.Processors
             EZNetworkMessage newMsg = msg.Clone();
             switch (msg.command)
             {
-                case ProtocolCommand.GET_CONNECTIONSLIST:
+                case EZCommands.GET_CONNECTIONS:
                 {
                     newMsg.Data = IO.ObjectToByteArray(EZNetwork.GetConnectionList());
                     break;
                 }
-                case ProtocolCommand.GET_USER_DISCONNECTED:
+                case EZCommands.GET_DISCONNECTED:
                 {
                     EZNetwork.myNetwork.FireDisconnectedEvent((int)IO.ByteArrayToObject(msg.Data));
                     break;
                 }
-                case ProtocolCommand.GET_USER_CONNECTED:
+                case EZCommands.GET_CONNECTED:
                 {
                     EZNetwork.myNetwork.FireDisconnectedEvent((int)IO.ByteArrayToObject(msg.Data));
                     break;
                 }
-                case ProtocolCommand.GETID:
+                case EZCommands.GET_ID:
                 {
                     newMsg.Data = IO.ObjectToByteArray(connectionId);
                     break;
                 }
-                case ProtocolCommand.GET_ALL_USER_PROPERTIES:
+                case EZCommands.GET_PROPERTIES:
                 {
                     newMsg.Data = EZConnection.GetAllProperties();
                     break;
                 }
-                case ProtocolCommand.GET_ALL_SERVER_PROPERTIES:
+                case EZCommands.GET_SERVER_PROPERTIES:
                 {
                     newMsg.Data = EZNetwork.GetAllServerProperties();
                     break;

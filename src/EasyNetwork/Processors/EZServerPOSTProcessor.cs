@@ -1,5 +1,6 @@
 using UnityEngine;
 using EasyNetwork.Framework;
+using EasyNetwork.Constants;
 using EasyNetwork.Utils;
 
 namespace EasyNetwork.Processors
@@ -10,25 +11,25 @@ namespace EasyNetwork.Processors
         {
             switch (msg.command)
             {
-                case ProtocolCommand.GET_USER_PROPERTY_CHANGED:
+                case EZCommands.PROPERTY_CHANGE:
                 {
                     EZConnection.ApplyPropertyChange(msg.Data, connectionId);
                     EZServerProcessor.execute_BROADCAST_ALL(msg);
                     break;
                 }
-                case ProtocolCommand.GET_SERVER_PROPERTY_CHANGED:
+                case EZCommands.SERVER_PROPERTY_CHANGE:
                 {
                     EZNetwork.ApplyServerPropertyChange(msg.Data);
                     EZServerProcessor.execute_BROADCAST_ALL(msg);
                     break;
                 }
-                case ProtocolCommand.GET_USERS_PROPERTIES:
+                case EZCommands.PROPERTY_CHANGE_FORCED:
                 {
                     EZConnection.ApplyPropertyChange(msg.Data, connectionId);
                     EZServerProcessor.execute_BROADCAST_ALL_EXCEPT_SELF(msg);
                     break;
                 }
-                case ProtocolCommand.GET_SEVER_PROPERTIES:
+                case EZCommands.SERVER_PROPERTY_CHANGE_FORCED:
                 {
                     EZNetwork.ApplyServerPropertyChange(msg.Data);
                     EZServerProcessor.execute_BROADCAST_ALL_EXCEPT_SELF(msg);

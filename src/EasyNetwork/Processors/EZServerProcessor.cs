@@ -1,5 +1,6 @@
 using UnityEngine;
 using EasyNetwork.Framework;
+using EasyNetwork.Constants;
 using EasyNetwork.Utils;
 using EasyNetwork.Factory;
 using System.Collections;
@@ -18,22 +19,22 @@ namespace EasyNetwork.Processors
             msg.connectionId = (uint)connectionId;
             switch (msg.protocol)
 			{
-				case ProtocolData.POST:
+				case EZProtocols.POST:
                     execute_POST(msg);
 					break;
-				case ProtocolData.GET:
+				case EZProtocols.GET:
                     execute_GET(msg);
 					break;
-				case ProtocolData.BROADCAST_ALL:
+				case EZProtocols.BROADCAST_ALL:
                     execute_BROADCAST_ALL(msg);
 					break;
-				case ProtocolData.BROADCAST_ALL_EXCEPT_SELF:
+				case EZProtocols.BROADCAST_ALL_EXCEPT_SELF:
                     execute_BROADCAST_ALL_EXCEPT_SELF(msg);
 					break;
-				case ProtocolData.SEND_TO_SELF:
+				case EZProtocols.SEND_TO_SELF:
                     execute_SEND_TO_SELF(msg);
 					break;
-                case ProtocolData.SPECIFIED_USER:
+                case EZProtocols.SPECIFIED_USERS:
                     execute_SPECIFIED_USERS(msg);
                     break;
                 default:
@@ -47,7 +48,7 @@ namespace EasyNetwork.Processors
         /// <param name="connectionId">Connection identifier</param>
         public static void BroadcastDisconnected(int connectionId)
         {
-            EZNetworkMessage data = NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), ProtocolData.BROADCAST_ALL, ProtocolCommand.GET_USER_DISCONNECTED, connectionId);
+            EZNetworkMessage data = NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), EZProtocols.BROADCAST_ALL, EZCommands.GET_DISCONNECTED, connectionId);
             execute_BROADCAST_ALL(data);
         }
         /// <summary>
@@ -56,7 +57,7 @@ namespace EasyNetwork.Processors
         /// <param name="connectionId">Connection identifier.</param>
         public static void BroadcastConnected(int connectionId)
         {
-            EZNetworkMessage data = NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), ProtocolData.BROADCAST_ALL, ProtocolCommand.GET_USER_CONNECTED, connectionId);
+            EZNetworkMessage data = NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), EZProtocols.BROADCAST_ALL, EZCommands.GET_CONNECTED, connectionId);
             execute_BROADCAST_ALL(data);
         }
         /// <summary>
