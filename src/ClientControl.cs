@@ -389,7 +389,7 @@ public class ClientControl : MonoBehaviour {
     }
 
     public void SendMsgAll(string str) {
-        EZN.Send(str, 1);
+        EZN.Send(str, 1u);
     }
 
     /// <summary>
@@ -418,7 +418,7 @@ public class ClientControl : MonoBehaviour {
         if (OnTimePlayer.juntuan != null) {
             _name = _name + "<color=#FF1493>【" + OnTimePlayer.juntuan.juntuanName + "·" + OnTimePlayer.guanyuan + "】</color>";
         }
-        EZN.Send("[Talk]" + _name + "|<color=#2F4F4F>" + msg.Replace("\n", string.Empty).Trim() + "</color>", 1);
+        EZN.Send("[Talk]" + _name + "|<color=#2F4F4F>" + msg.Replace("\n", string.Empty).Trim() + "</color>", 1u);
     }
 }
 
