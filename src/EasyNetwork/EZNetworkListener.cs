@@ -108,13 +108,13 @@ namespace EasyNetwork
             if (EZNetwork.Protocol == EZNetworkProtocol.Server)
             {
                 
-                var data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_PROPERTIES), netMsg.conn.connectionId);
+                var data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_CONNECTIONS), netMsg.conn.connectionId);
+                EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_PROPERTIES), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
                 data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_ID), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
                 data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_SERVER_PROPERTIES), netMsg.conn.connectionId);
-                EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_CONNECTIONS), netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
                 EZServerProcessor.BroadcastConnected(netMsg.conn.connectionId);
             }
