@@ -166,7 +166,7 @@ namespace UnityEngine.Networking
         public static bool Listen(int serverPort)
         {
             var l = new TcpListener(address, serverPort);
-            try { l.Start(); } catch (SocketException) { return false; }
+            try { l.Start(); } catch (SocketException e) { Debug.LogError("Listen " + serverPort + ": " + e.Message); return false; }
             listener = l;
             active = true;
             new Thread(() =>
