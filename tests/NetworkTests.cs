@@ -44,11 +44,12 @@ public class NetworkTests : SceneTest
         string big = new string('x', 5000);
         b.Send(big, 1u);
         a.Send(7, 2);
-        Assert.True(Peer.Until(() => host.Received.Count == 2 && b.Received.Count == 3, host, a, b));
+        EZN.Send("both", new[] { 1, 2 });
+        Assert.True(Peer.Until(() => host.Received.Count == 2 && b.Received.Count == 4 && a.Received.Count == 3, host, a, b));
         Peer.Wait(0.3, host, a, b);
         Assert.Equal(new[] { "1 hello", "2 " + big }, Got(host));
-        Assert.Equal(new[] { "1 7", "1 hello", "2 " + big }, Got(b));
-        Assert.Equal(new[] { "1 hello", "2 " + big }, Got(a));
+        Assert.Equal(new[] { "0 both", "1 7", "1 hello", "2 " + big }, Got(b));
+        Assert.Equal(new[] { "0 both", "1 hello", "2 " + big }, Got(a));
     }
 
     [Fact]

@@ -211,7 +211,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                int first = connectionsIds[0];
+                int first = IsServer && connectionsIds.Length > 1 ? CurrentId : connectionsIds[0];
 
                 if (protocol == (uint)EZProtocols.SPECIFIED_USERS)
                 {
