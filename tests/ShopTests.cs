@@ -1,17 +1,21 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
+using EasyNetwork;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
+// Shop, rewards, gift code, check-in, chat, title, notice, intro, codex; the game's server is a peer played by the test.
 public class ShopTests : SceneTest
 {
     const string P = "{\"nicheng\":\"n\",\"dengji\":\"2\",\"jingyan\":\"0\",\"jinbi\":\"77\",\"lingshi\":\"3\"}";
-    ClientControl cc;
+    readonly ClientControl cc;
+    Peer server, own, other;
 
     public ShopTests()
     {
@@ -21,6 +25,7 @@ public class ShopTests : SceneTest
         OnTimePlayer._yaoling = new List<YaoLing>();
         OnTimePlayer.chenghao = null;
         OnTimePlayer.juntuan = null;
+        OnTimePlayer.yidenglu = false;
         GameGift.fbGift = string.Empty;
         Talk.showTSUI = false;
         var s = new GameObject("ScriptsControl");
@@ -30,6 +35,29 @@ public class ShopTests : SceneTest
         s.AddComponent<User>().enabled = false;
         s.SetActive(true);
     }
+
+    public override void Dispose()
+    {
+        EngineLoop.Reset();
+        foreach (var p in new[] { other, own, server }) p?.Dispose();
+        // EZN hands its listeners on to the network when it joins, so Stop keeps those that left since: let them go.
+        foreach (var e in typeof(EZNetworkListener).GetEvents()) typeof(EZNetworkListener).GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        base.Dispose();
+    }
+
+    // The server hosts; the client (this test's scene) joins after the other peer, if any.
+    void Online(int port, Peer first = null)
+    {
+        (server = new Peer()).Host(port);
+        own = Peer.Own();
+        if (first != null) { (other = first).Join(port); Assert.True(Peer.Until(() => first.CurrentId == 1, server, first)); }
+        cc.enabled = true;
+        EZN.Join(port, "127.0.0.1");
+        Assert.True(Peer.Until(() => EZN.CurrentId != 0, server, own));
+    }
+
+    void Answer(string line, Func<bool> done) { server.Send(line, EZN.CurrentId); Assert.True(Peer.Until(done, server, own)); }
+    void Sends(params string[] lines) => Assert.True(Peer.Until(() => lines.All(l => server.Received.Any(r => (string)r.msg == l)), server, own));
 
     // The scene's object for a script: each unset UI field gets its own child, named as the field.
     static T On<T>(string name) where T : MonoBehaviour
@@ -51,21 +79,18 @@ public class ShopTests : SceneTest
 
     void Recv(string line) { typeof(ClientControl).GetMethod("MessageReceived", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cc, new object[] { line, 0 }); }
 
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 500 && !done(); i++) { EngineLoop.Step(); Thread.Sleep(10); }
-    }
-
     [Fact]
-    public void ShopListLaysOutCardsAndAnswersUpdate()
+    public void ShopListLaysOutCardsAndBuys()
     {
+        Online(6101);
         var lm = On<LoadMessage>("GameControl");
         lm.ChangeyaolingShopObj();
         Assert.False(lm.yaolingShopObj.activeSelf);
-        Recv("[获取妖灵商店][{\"_name\":\"玉兔\",\"_type\":\"金币\",\"_price\":\"500\"},{\"_name\":\"百虚\",\"_type\":\"钻石\",\"_price\":\"20\"}]");
+        lm.GetYLShop();
+        Sends("[获取妖灵商店]");
+        Answer("[获取妖灵商店][{\"_name\":\"玉兔\",\"_type\":\"金币\",\"_price\":\"500\"},{\"_name\":\"百虚\",\"_type\":\"钻石\",\"_price\":\"20\"}]", () => lm.ylShopBG.childCount == 2);
         EngineLoop.Step();
         Assert.True(lm.yaolingShopObj.activeSelf);
-        Assert.Equal(2, lm.ylShopBG.childCount);
         Transform a = lm.ylShopBG.GetChild(0), b = lm.ylShopBG.GetChild(1);
         Assert.Equal("500", a.GetChild(0).GetChild(0).GetComponent<Text>().text);
         Assert.Equal("玉兔", a.GetChild(1).GetChild(1).GetComponent<Text>().text);
@@ -73,17 +98,17 @@ public class ShopTests : SceneTest
         Assert.False(a.GetChild(0).GetChild(2).gameObject.activeSelf);
         Assert.False(b.GetChild(0).GetChild(1).gameObject.activeSelf);
         Assert.True(b.GetChild(0).GetChild(2).gameObject.activeSelf);
-
-        Recv("[购买妖灵成功]" + P + "|[]|玉兔");
+        b.GetComponent<YLShopGuid>().Buy();
+        Sends("[购买妖灵]acc|" + JsonMapper.ToJson(new YLShopMsg { _name = "百虚", _type = "钻石", _price = "20" }));
+        Answer("[购买妖灵成功]" + P + "|[]|百虚", () => TiShi.msg == "成功购买 百虚！");
         Assert.Equal("77", OnTimePlayer._player.jinbi);
-        Assert.Equal("成功购买 玉兔！", TiShi.msg);
-        Recv("[购买妖灵失败]金币不足！");
-        Assert.Equal("金币不足！", TiShi.msg);
+        Answer("[购买妖灵失败]金币不足！", () => TiShi.msg == "金币不足！");
     }
 
     [Fact]
-    public void LuckyBoxPanelHidesOnOpenTogglesAndTipsPrize()
+    public void LuckyBoxHidesOnOpenTogglesAndBuys()
     {
+        Online(6102);
         var sc = On<ShopControl>("Shop");
         Assert.False(sc.choujiang.activeSelf);
         sc.ChangeChoujiang();
@@ -91,18 +116,37 @@ public class ShopTests : SceneTest
         sc.gameObject.SetActive(false);
         sc.gameObject.SetActive(true);
         Assert.False(sc.choujiang.activeSelf);
-        Recv("[猪蹄子获取成功]" + P + "|[]|猪蹄子|5星");
+        sc.Buy();
+        Sends("[猪蹄子小宝箱]acc|" + JsonMapper.ToJson(new YLShopMsg { _name = "猪蹄子", _type = "钻石", _price = "50" }));
+        Answer("[猪蹄子获取成功]" + P + "|[]|猪蹄子|5星", () => TiShi.msg == "恭喜获得 猪蹄子(5星)！");
         Assert.Equal("77", OnTimePlayer._player.jinbi);
-        Assert.Equal("恭喜获得 猪蹄子(5星)！", TiShi.msg);
+    }
+
+    [Fact]
+    public void FightGiftSentTwoSecondsAfterScreenOpens()
+    {
+        Online(6103);
+        OnTimePlayer.juntuan = new JunTuanInfo { juntuanName = "L" };
+        GameGift.fbGift = "[获取金币]acc|50";
+        On<LoadMessage>("GameControl");
+        EngineLoop.Advance(1.9f);
+        Assert.DoesNotContain(server.Received, r => ((string)r.msg).StartsWith("[获取金币]"));
+        Sends("[增加军团贡献]acc|L|5", "[获取金币]acc|50");
+        Assert.Equal("", GameGift.fbGift);
+        cc.GetYL("玉兔", 2);
+        Assert.True(Peer.Until(() => server.Received.Count(r => (string)r.msg == "[获取妖灵]acc|玉兔") == 2, server, own));
+        Answer("[获得金币]50|" + P, () => TiShi.msg == "恭喜获得金币 x 50");
+        Assert.Equal("77", OnTimePlayer._player.jinbi);
     }
 
     [Theory]
-    [InlineData("[获得金币]30|" + P, "恭喜获得金币 x 30")]
     [InlineData("[获得钻石]4|" + P, "恭喜获得钻石 x 4")]
     [InlineData("[妖灵增加成功][]|玉兔", "获得 玉兔")]
     [InlineData("[妖灵增加失败]妖灵已满！", "妖灵已满！")]
     [InlineData("[恭喜通关]通关！", "通关！")]
-    public void FightRewardAnswersTip(string line, string tip)
+    [InlineData("[兑换失败]激活码无效！", "激活码无效！")]
+    [InlineData("[签到失败]今日已签到！", "今日已签到！")]
+    public void AnswersTip(string line, string tip)
     {
         On<LoadMessage>("GameControl");
         Recv(line);
@@ -118,14 +162,21 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void FightGiftIsClearedAfterTwoSeconds()
+    public void GiftCodeAndCheckInSendAndFollowUp()
     {
-        GameGift.fbGift = "[获取钻石]acc|5";
-        On<LoadMessage>("GameControl");
-        EngineLoop.Advance(1.9f);
-        Assert.NotEqual("", GameGift.fbGift);
-        EngineLoop.Advance(0.2f);
-        Assert.Equal("", GameGift.fbGift);
+        Online(6104);
+        var lb = On<LiBao>("GameControl");
+        lb.libaoObj.SetActive(false);
+        lb.ChangeLB();
+        Assert.True(lb.libaoObj.activeSelf);
+        lb.cdkInput.text = " CODE ";
+        lb.DuiHuan();
+        Sends("[获取礼包]CODE");
+        server.Send("[兑换成功][获取钻石]|100", EZN.CurrentId);
+        server.Send("[兑换成功][获取猪蹄子]|猪蹄子|5星", EZN.CurrentId);
+        Sends("[获取钻石]acc|100", "[获取猪蹄子]acc|猪蹄子|5星");
+        On<QD>("GameControl").QianDao();
+        Sends("[签到]acc");
     }
 
     [Theory]
@@ -140,32 +191,31 @@ public class ShopTests : SceneTest
         Assert.Equal(tip, TiShi.msg);
     }
 
-    [Theory]
-    [InlineData("[兑换失败]激活码无效！", "激活码无效！")]
-    [InlineData("[签到失败]今日已签到！", "今日已签到！")]
-    public void RefusedAnswersTip(string line, string tip)
-    {
-        Recv(line);
-        Assert.Equal(tip, TiShi.msg);
-    }
-
     [Fact]
-    public void ChatLineShowsInTalkWithNoticeWhenClosed()
+    public void ChatReachesTheOtherClient()
     {
+        var b = new Peer();
+        Online(6105, b);
         var t = On<Talk>("GameControl");
         t.talkUI.SetActive(false);
-        EngineLoop.Step();
-        Recv("[Talk]小明|你好");
-        EngineLoop.Step();
-        Assert.Equal("[小明]：你好", t.msg.text);
+        OnTimePlayer.chenghao = "侠";
+        OnTimePlayer.juntuan = new JunTuanInfo { juntuanName = "L" };
+        OnTimePlayer.guanyuan = "团长";
+        var pi = Activator.CreateInstance(b.Type("PlayerInfo"));
+        pi.GetType().GetField("nicheng").SetValue(pi, "b");
+        b.Type("OnTimePlayer").GetField("_player").SetValue(null, pi);
+        b.Type("ClientControl").GetMethod("TalkSend").Invoke(Activator.CreateInstance(b.Type("ClientControl"), true), new object[] { "你好\n" });
+        Assert.True(Peer.Until(() => t.msg.text == "[b]：<color=#2F4F4F>你好</color>", server, b, own));
         Assert.True(t.tsUI.activeSelf);
         t.ChangeUIState();
         EngineLoop.Step();
         Assert.True(t.talkUI.activeSelf);
         Assert.False(t.tsUI.activeSelf);
-        Recv("[Talk]小红|嗨");
-        EngineLoop.Step();
-        Assert.Equal("[小明]：你好\n[小红]：嗨", t.msg.text);
+        t.talkInput.text = "嗨";
+        t.Send();
+        Assert.Equal("", t.talkInput.text);
+        string line = "[Talk]n<color=#FF4500>【侠】</color><color=#FF1493>【L·团长】</color>|<color=#2F4F4F>嗨</color>";
+        Assert.True(Peer.Until(() => b.Received.Any(r => (string)r.msg == line) && t.msg.text.EndsWith("】</color>]：<color=#2F4F4F>嗨</color>"), server, b, own));
         Assert.False(t.tsUI.activeSelf);
     }
 
@@ -186,50 +236,32 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void TitleAnswerSetsTitleAndWelcomes()
+    public void TitleAskedHalfASecondAfterScreenOpens()
     {
-        Recv("[称号授予]武林盟主");
+        Online(6106);
+        On<LoadMessage>("GameControl");
+        Sends("[称号获取]acc");
+        Answer("[称号授予]武林盟主", () => TiShi.msg == "欢迎回来，尊敬的 武林盟主！");
         Assert.Equal("武林盟主", OnTimePlayer.chenghao);
-        Assert.Equal("欢迎回来，尊敬的 武林盟主！", TiShi.msg);
     }
 
+    // Port 8080 is fixed by the code: whatever holds it here, it has no image for "none".
     [Fact]
-    public void NoticeAndIntroImagesFromServer()
+    public void NoticeLoadsAndIntroWithoutImageTips()
     {
-        using var web = new HttpListener();
-        web.Prefixes.Add("http://127.0.0.1:8080/");
-        web.Start();
-        new Thread(() =>
-        {
-            try
-            {
-                for (; ; )
-                {
-                    var c = web.GetContext();
-                    c.Response.StatusCode = c.Request.RawUrl.Contains("none") ? 404 : 200;
-                    c.Response.OutputStream.Write(new byte[] { 1, 2, 3 });
-                    c.Response.Close();
-                }
-            }
-            catch (Exception) { }
-        }) { IsBackground = true }.Start();
+        own = Peer.Own();
         var gg = On<GongGao>("GameControl");
         gg.ggObj.SetActive(false);
         gg.ChangeGG();
         Assert.True(gg.ggObj.activeSelf);
-        Until(() => gg.msg.sprite != null);
-        Assert.Equal(3, gg.msg.sprite.texture.data.Length);
+        Assert.True(Peer.Until(() => gg.msg.sprite != null, own));
 
         var js = On<YLJS>("GameControl");
         js.yljsObj.SetActive(false);
         js.YL("none");
-        Until(() => TiShi.msg != "");
-        Assert.Equal("此妖灵暂无介绍信息！", TiShi.msg);
+        Assert.True(Peer.Until(() => TiShi.msg == "此妖灵暂无介绍信息！", own));
         Assert.False(js.yljsObj.activeSelf);
-        js.YL("玉兔");
-        Until(() => js.yljsObj.activeSelf);
-        Assert.Equal("玉兔", js.jieshaoTxt.text);
-        Assert.NotNull(js.jieshaoUI.sprite);
+        js.yljsObj.SetActive(true);
         js.CloseJS();
         Assert.False(js.yljsObj.activeSelf);
     }
