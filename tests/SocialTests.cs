@@ -1,11 +1,10 @@
-using System.Text.RegularExpressions;
-using EasyNetwork;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
-using System.Threading;
+using System.Text.RegularExpressions;
+using EasyNetwork;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -47,7 +46,7 @@ public class SocialTests : SceneTest
     }
 
     void Deliver(object msg, int id) { Answer((string)msg); }
-    void Reply(string msg, System.Func<bool> seen) { server.Send(msg, EZN.CurrentId); Assert.True(Peer.Until(seen, server, own), string.Join(",", own.Events) + "/" + string.Join(",", server.Events)); }
+    void Reply(string msg, System.Func<bool> seen) { server.Send(msg, EZN.CurrentId); Assert.True(Peer.Until(seen, server, own)); }
 
     // What the server got, in order ("*" stands for any text).
     void Expect(params string[] msgs)
