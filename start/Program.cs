@@ -8,6 +8,7 @@ namespace Start
     {
         static readonly Dictionary<string, Action<string[]>> programs = new Dictionary<string, Action<string[]>>
         {
+            { "client", ClientStart.Run },
         };
 
         public static int Main(string[] args)
