@@ -9,6 +9,7 @@ namespace Start
         static readonly Dictionary<string, Action<string[]>> programs = new Dictionary<string, Action<string[]>>
         {
             { "client", ClientStart.Run },
+            { "simple", SimpleExampleStart.Run },
         };
 
         public static int Main(string[] args)
