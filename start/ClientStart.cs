@@ -22,8 +22,13 @@ namespace Start
             ClientControl.serverIP = args.Length > 1 ? args[1] : "127.0.0.1";
             GameObject scripts = Build();
             new GameObject("Printer").AddComponent<Printer>().scripts = scripts;
-            Console.WriteLine("type: set <field> <text> | toggle <field> | <Class>.<Method> (e.g. User.DengLu) | key <KeyCode> | quit");
-            new Thread(() => { string line; while ((line = Console.ReadLine()) != null) { string l = line; EngineLoop.Post(() => Hand(scripts, l)); } }) { IsBackground = true }.Start();
+            Console.WriteLine("type: set <field> <text> | toggle <field> | <Class>.<Method> (e.g. User.DengLu) | key <KeyCode> | quit (or end of input)");
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) { string l = line; EngineLoop.Post(() => Hand(scripts, l)); }
+                EngineLoop.Post(Application.Quit);
+            }) { IsBackground = true }.Start();
             EngineLoop.Run();
         }
 
