@@ -45,12 +45,12 @@ public class ClientTests : SceneTest
         Assert.True(Peer.Until(() => TiShi.msg == "服务器连接成功！" && EZN.CurrentId != 0, server, client));
     }
 
-    // The server's side: the next message from the client, answered with the given text.
+    // The server's side: the next message from this client (not from other programs on the port), answered with the given text.
     string Answer(string answer)
     {
         int n = server.Received.Count;
-        Assert.True(Peer.Until(() => server.Received.Count > n, server, client));
-        var (msg, id) = server.Received[n];
+        Assert.True(Peer.Until(() => server.Received.Skip(n).Any(r => r.senderId == EZN.CurrentId), server, client));
+        var (msg, id) = server.Received.Skip(n).First(r => r.senderId == EZN.CurrentId);
         if (answer != null) server.Send(answer, id);
         return (string)msg;
     }
