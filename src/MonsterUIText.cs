@@ -5,6 +5,6 @@ public class MonsterUIText : MonoBehaviour {
 
     public void HPAnimation(string value)
     {
-        GetComponentInChildren<Text>().text = value;
+        GetComponentsInChildren<Text>(true)[0].text = value;
     }
 }
