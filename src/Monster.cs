@@ -148,7 +148,7 @@ public class Monster : MonoBehaviour {
                     else
                     {
                         nav.Resume();
-                        nav.SetDestination(chukou.position);
+                        nav.SetDestination(startPos);
                         ani.SetBool("Run", true);
                     }
                 }

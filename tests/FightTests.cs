@@ -91,6 +91,21 @@ public class FightTests : SceneTest
         Assert.Equal(new Vector3(8, 0, 0), back.transform.position);
     }
 
+    // Out of reach (15, or 150 while the Boss is out) a dungeon monster walks home, a raid monster to ChuKou.
+    [Theory]
+    [InlineData("0", false, 20)]
+    [InlineData("1", false, 40)]
+    [InlineData("1", true, 0)]
+    public void MonsterOutOfReachGoesHomeOrToTheExit(string gameType, bool bossOut, float x)
+    {
+        Fight(gameType);
+        if (bossOut) new GameObject("Boss");
+        var m = Spawn("Monster", 20).GetComponent<Monster>();
+        m.transform.position = new Vector3(25, 0, 0);
+        EngineLoop.Step();
+        Assert.Equal(new Vector3(x, 0, 0), m.nav.destination);
+    }
+
     [Fact]
     public void ThirtyKillsInRaidSendRewardsAndBringTheBoss()
     {
@@ -269,6 +284,81 @@ public class FightTests : SceneTest
         EngineLoop.Step();
         Assert.Equal(healed, pm.hp);
         Assert.False(orb);
+    }
+
+    [Fact]
+    public void LieYanMarkerFollowsTheStickAndReleaseSendsAHundredXMQ()
+    {
+        Fight("0");
+        var s = player.AddComponent<Att_LieYan>();
+        s.CD = 5;
+        s._joyStick = Make<ETCJoystick>("stick");
+        s._cdTimeTxt = Make<Text>("cd");
+        s.model = Inactive("ly");
+        s.model.AddComponent<LYControl>();
+        for (int i = 0; i < 6; i++) Inactive("c" + i, s.model).tag = "ly";
+        EngineLoop.Step();
+        s.TouchDown();
+        s._joyStick.axisY.axisValue = 1;
+        EngineLoop.Step();
+        Assert.Equal(new Vector3(0, 0.5f, 7), s.look.transform.position);
+        s.TouchUp();
+        var seen = new System.Collections.Generic.HashSet<GameObject>();
+        Until(() => { seen.UnionWith(GameObject.FindGameObjectsWithTag("ly")); return !s.look; }, 6);
+        Assert.Equal(100, seen.Count);
+        Assert.All(seen, g => Assert.Equal("XMQ", g.name));
+    }
+
+    [Fact]
+    public void FireballIgnoresItsCasterAndTriggersThenPushesBodiesRoundItAndExplodes()
+    {
+        Fight("0");
+        var ball = Make<SphereCollider>("ball");
+        var f = ball.gameObject.AddComponent<Fireball>();
+        f.Owner = player;
+        f.explotion = new GameObject("boom");
+        var near = Make<Rigidbody>("near");
+        near.transform.position = new Vector3(1, 0, 0);
+        var hit = near.gameObject.AddComponent<BoxCollider>();
+        EngineLoop.Step();
+        ball.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        hit.isTrigger = true;
+        ball.SendMessage("OnTriggerEnter", hit);
+        EngineLoop.Step();
+        Assert.True(ball);
+        hit.isTrigger = false;
+        ball.SendMessage("OnTriggerEnter", hit);
+        EngineLoop.Step();
+        Assert.False(ball);
+        Assert.True(near.velocity.x > 0);
+        Assert.NotNull(GameObject.Find("boom(Clone)"));
+    }
+
+    [Fact]
+    public void LoadPlayerBringsTheCreatureThreeSecondsIn()
+    {
+        Fight("0");
+        ClientControl.playerInfo.zhongzu = "狐";
+        Make<LoadPlayer>("load");
+        EngineLoop.Advance(2.9f);
+        Assert.Null(GameObject.Find("狐_Player(Clone)"));
+        EngineLoop.Advance(0.2f);
+        Assert.NotNull(GameObject.Find("狐_Player(Clone)"));
+        Assert.Null(GameObject.Find("load"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void XYLTalksOnATouchNotOverTheUI(bool overUI)
+    {
+        var x = Make<XYLMsg>("xyl");
+        if (overUI) UnityEngine.EventSystems.EventSystem.pointersOverUI.Add(3);
+        Input.AddTouch(new Touch { fingerId = 3 });
+        EngineLoop.Post(() => x.SendMessage("OnMouseDown"));
+        EngineLoop.Step();
+        UnityEngine.EventSystems.EventSystem.pointersOverUI.Clear();
+        Assert.Equal(overUI, TiShi.msg == "");
     }
 
     // Each skill's damage: attack (times its factor) minus defence 10, at least 1; PTGJXZ takes it twice.
