@@ -17,6 +17,7 @@ public class FightTests : SceneTest
     // What a fight scene holds: Player, GameUI, ChuKou, Other and the main camera.
     void Fight(string gameType, int gongJi = 50, int monsterHp = 100)
     {
+        ClientControl.serverIP = "127.0.0.1";
         ClientControl.gameType = gameType;
         ClientControl.playerInfo = new GamePlayerInfo { hp = 100, gongJi = gongJi, fangYu = 5 };
         ClientControl.fbmsg = new FBMsg
