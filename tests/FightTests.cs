@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -107,13 +108,25 @@ public class FightTests : SceneTest
         Assert.Equal(new Vector3(x, 0, 0), m.nav.destination);
     }
 
-    [Fact]
-    public void ThirtyKillsInRaidSendRewardsAndBringTheBoss()
+    // The roll is 0..1000: at most the hidden chance gives the creature, else at most both chances the gold.
+    [Theory]
+    [InlineData(8101, "1000", "1000", "[获取妖灵]acc|狐")]
+    [InlineData(8102, "-1", "1001", "[获取金币]acc|300")]
+    [InlineData(8103, "-1", "0", null)]
+    public void ThirtyKillsInRaidSendTheRewardsTheChancesSayAndBringTheBoss(int port, string hidden, string gold, string reward)
     {
+        using var server = new Peer();
+        using var me = Peer.Own();
+        server.Host(port);
+        EasyNetwork.EZN.Join(port, "127.0.0.1");
+        Assert.True(Peer.Until(() => me.CurrentId == 1, server, me));
         var scripts = Inactive("ScriptsControl");
         scripts.AddComponent<ClientControl>().enabled = false;
         scripts.SetActive(true);
         Fight("1", 50, 1);
+        OnTimePlayer.zhanghao = "acc";
+        ClientControl.fbmsg.yincangjianglibaolv = hidden;
+        ClientControl.fbmsg.jianglibaolv = gold;
         mc.tishi = Inactive("tishi");
         mc.Boss = Inactive("Boss");
         for (int i = 0; i < 30; i++)
@@ -124,6 +137,9 @@ public class FightTests : SceneTest
         EngineLoop.Step();
         Assert.Equal(30, mc.glCount);
         Assert.True(mc.Boss.activeSelf && mc.tishi.activeSelf);
+        if (reward != null) Assert.True(Peer.Until(() => server.Received.Count >= 30, server, me));
+        Peer.Wait(0.2, server, me);
+        Assert.Equal(Enumerable.Repeat(reward, reward == null ? 0 : 30), server.Received.Select(r => (string)r.msg));
 
         var last = Spawn("Monster", 30);
         Hit(last, "OnTriggerEnter", "ChuKou");
