@@ -253,6 +253,31 @@ public class FightTests : SceneTest
     }
 
     [Fact]
+    public void BiHaiQingTianShowsItsTextAndSwapsToLifeStealForCDMinusDuration()
+    {
+        Fight("0");
+        var s = player.AddComponent<Att_BiHaiQingTian>();
+        s.CD = 3;
+        s.chixuSJ = 2;
+        s.jinengTxt = "碧海";
+        s.ptgj = new GameObject("ptgj");
+        s.hxgj = new GameObject("hxgj");
+        s.anniu = Make<Button>("btn");
+        s.cavnasUI = new GameObject("Canvas");
+        s._audio = Inactive("audio");
+        s._cdTimeTxt = Make<Text>("cd");
+        EngineLoop.Step();
+        s.TouchDown();
+        EngineLoop.Step();
+        Assert.Equal("碧海", s.cavnasUI.GetComponentInChildren<Text>().text);
+        Assert.True(s.hxgj.activeSelf && !s.ptgj.activeSelf && !s.anniu.interactable);
+        EngineLoop.Advance(1.1f);
+        Assert.True(s.ptgj.activeSelf && !s.hxgj.activeSelf && !s.anniu.interactable);
+        EngineLoop.Advance(2);
+        Assert.True(s.anniu.interactable);
+    }
+
+    [Fact]
     public void TianMiGJSpendsItsChargesThenRefusesUntilOneReturnsFourSecondsLater()
     {
         Fight("0");
