@@ -47,16 +47,15 @@ public class NetworkController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The newest message goes first. Trimming runs after the text is built, so the shown text can
-	/// hold 11 lines, while the list keeps 10 between calls.
+	/// The newest message goes first; the last ten are shown.
 	/// </summary>
 	public void DisplayMessage(string text){
 		consoleLines.Insert (0, text);
-		console.text = string.Join ("\n", consoleLines.Select(p => p.ToString()).ToArray());
-		Debug.Log (text);
 		if (consoleLines.Count > 10) {
 			consoleLines.RemoveAt (10);
 		}
+		console.text = string.Join ("\n", consoleLines.Select(p => p.ToString()).ToArray());
+		Debug.Log (text);
 	}
 
 	private void DisplayUsers(){

@@ -1,0 +1,173 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>EasyNetwork's chat/counter room and MMO room, their scenes built as the scenes hold them.</summary>
+public class DemoTests : SceneTest
+{
+    public class Chat { public NetworkController Net; public MainMenuController Menu; public AttemptingMenuController Attempt; public GameScreenController Game; public CharacterCustomizeController Custom; public ChatBoxController Box; }
+    public class Mmo { public NetworkController Net; public LoginController Login; public HeroCustomizeController Hero; public HeroCustomizeArmorController[] Gear; public MMOController Game; public EnvironmentController Env; public SelectorController Selector; public CameraController Cams; public ChatBoxController Box; }
+
+    static T Add<T>(string name, GameObject parent, bool active = true) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go.AddComponent<T>();
+    }
+
+    static NetworkController Net(GameObject root)
+    {
+        var n = Add<NetworkController>("Network", root);
+        n.console = Add<Text>("Console", root); n.usersL = Add<Text>("Users", root); n.statusL = Add<Text>("Status", root);
+        return n;
+    }
+
+    static ChatBoxController Box(GameObject parent)
+    {
+        var b = Add<ChatBoxController>("ChatBox", parent);
+        b.MessageIF = Add<InputField>("Message", b.gameObject);
+        return b;
+    }
+
+    /// <summary>The chat/counter room: menu, attempting window, game screen with its chat box, customize window.</summary>
+    public static Chat ChatRoom(string port)
+    {
+        var root = new GameObject("Canvas"); root.SetActive(false);
+        var c = new Chat { Net = Net(root) };
+        c.Menu = Add<MainMenuController>("MainMenu", root);
+        c.Menu.PortTF = Add<InputField>("Port", c.Menu.gameObject); c.Menu.PortTF.text = port;
+        c.Menu.IpAddressTF = Add<InputField>("Ip", c.Menu.gameObject); c.Menu.IpAddressTF.text = "127.0.0.1";
+        c.Attempt = Add<AttemptingMenuController>("Attempting", root, false);
+        c.Game = Add<GameScreenController>("GameScreen", root, false);
+        c.Custom = Add<CharacterCustomizeController>("Customize", root, false);
+        c.Custom.UsernameTF = Add<InputField>("Username", c.Custom.gameObject);
+        c.Box = Box(c.Game.gameObject);
+        c.Game.counterL = Add<Text>("Counter", c.Game.gameObject);
+        c.Menu.attemptingWindow = c.Attempt.transform;
+        c.Attempt.mainMenuWindow = c.Game.mainMenuWindow = c.Menu.transform;
+        c.Attempt.gameScreenWindow = c.Game.transform;
+        c.Game.characterCustomizeWindow = c.Custom.transform;
+        root.SetActive(true);
+        EngineLoop.Step();
+        return c;
+    }
+
+    static T Organic<T>(string name, GameObject parent) where T : OrganicObjectAdapter
+    {
+        var o = Add<T>(name, parent);
+        Add<CapsuleCollider>("Body", o.gameObject);
+        var anim = Add<Animation>("Render", o.gameObject);
+        foreach (var clip in new[] { "Idle", "Walk", "Wave" }) anim.AddClip(new AnimationClip(), clip);
+        o.RenderObject = anim.transform;
+        o.animationController = anim.gameObject.AddComponent<AnimationController>();
+        o.animationController.characterAnimation = anim;
+        return o;
+    }
+
+    static Transform[] Pieces(GameObject prefabs, string slot)
+    {
+        return new[] { Add<Transform>(slot + "0", prefabs), Add<Transform>(slot + "1", prefabs) };
+    }
+
+    static readonly string[] gear = { "HandsId", "FeetId", "ChestId", "HeadId", "ShouldersId", "CapeId", "LeftHandId", "RightHandId" };
+
+    /// <summary>The MMO room: environment, factories with their prefabs (under an inactive holder), cameras, login, hero customize, selector, chat.</summary>
+    public static Mmo MmoRoom(string port, string user)
+    {
+        var root = new GameObject("Scene"); root.SetActive(false);
+        var m = new Mmo { Net = Net(root) };
+        var env = m.Env = Add<EnvironmentController>("Environment", root);
+        env.players = Add<Transform>("Players", env.gameObject); env.npcs = Add<Transform>("Npcs", env.gameObject);
+        env.objects = Add<Transform>("Objects", env.gameObject); env.temp = Add<Transform>("Temp", env.gameObject);
+        env.LoginTransform = Add<Transform>("LoginView", env.gameObject);
+
+        var pf = Add<Transform>("Prefabs", root, false).gameObject;
+        var f = Add<NetworkTransformFactory>("Scripts", root);
+        var human = Organic<PlayerController>("Human", pf);
+        human.equipment = Enumerable.Range(0, 8).Select(i => Add<Transform>("Slot" + i, human.RenderObject.gameObject)).ToArray();
+        f.humanPrefab = human.transform;
+        var npc = Organic<NPCController>("Chicken", pf);
+        npc.DefaultHP = 5;
+        typeof(NPCController).GetField("_name", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(npc, "Chicken");
+        f.npcPrefabs = new[] { npc.transform };
+        var bomb = Add<RadialDamageController>("Bomb", pf);
+        bomb.layerMask = -1;
+        f.networkObjectPrefabs = new[] { bomb.transform };
+        var go = f.gameObject;
+        var a = go.AddComponent<ArmorFactory>();
+        a.Hands = Pieces(pf, "Hand"); a.Feets = Pieces(pf, "Feet"); a.Chests = Pieces(pf, "Chest"); a.Heads = Pieces(pf, "Head");
+        a.Shoulders = Pieces(pf, "Shoulders"); a.Capes = Pieces(pf, "Cape"); a.LeftHands = Pieces(pf, "Left"); a.RightHands = Pieces(pf, "Right");
+        var damage = Add<Transform>("DamageIcon", pf);
+        Add<TextMesh>("Amount", damage.gameObject);
+        go.AddComponent<MessageFactory>().Prefabs = new[] { Add<Transform>("InfoIcon", pf), damage };
+        go.AddComponent<DamageController>();
+        m.Game = go.AddComponent<MMOController>();
+        go.AddComponent<KeyboardController>();
+        go.AddComponent<MainPlayerController>();
+        go.AddComponent<MouseController>().worldLayerMask = -1;
+
+        m.Cams = Add<CameraController>("Cameras", root);
+        var eye = Add<Camera>("Eye", Add<MainCameraController>("Main", m.Cams.gameObject, false).gameObject);
+        eye.tag = "MainCamera";
+        eye.transform.localPosition = new Vector3(0, 10, -10);
+        Add<Camera>("Customize", m.Cams.gameObject);
+
+        m.Login = Add<LoginController>("Login", root);
+        m.Login.UsernameTF = Add<InputField>("Username", m.Login.gameObject); m.Login.UsernameTF.text = user;
+        m.Login.PortTF = Add<InputField>("Port", m.Login.gameObject); m.Login.PortTF.text = port;
+        m.Login.IpAddressTF = Add<InputField>("Ip", m.Login.gameObject); m.Login.IpAddressTF.text = "127.0.0.1";
+        m.Hero = Add<HeroCustomizeController>("Hero", root, false);
+        m.Login.attemptingWindow = m.Hero.transform;
+        m.Gear = gear.Select(n => { var g = Add<HeroCustomizeArmorController>(n, m.Hero.gameObject); g.PropertyName = n; return g; }).ToArray();
+        m.Selector = Add<SelectorController>("Selector", root);
+        m.Selector.detailsTextL = Add<Text>("Details", m.Selector.gameObject);
+        m.Box = Box(root);
+        root.SetActive(true);
+        EngineLoop.Step();
+        return m;
+    }
+
+    [Theory]
+    [InlineData("42", NetworkMembers.Player)]
+    [InlineData("NPC_0_1", NetworkMembers.NPC)]
+    [InlineData("OBJ_0_3", NetworkMembers.Object)]
+    [InlineData("Chicken", NetworkMembers.Generic)]
+    public void IdKinds(string id, NetworkMembers kind)
+    {
+        Assert.Equal(kind, NetworkHelper.RetrieveIdType(id));
+    }
+
+    [Fact]
+    public void NpcIdsCarryPrefabAndSpawnIndex()
+    {
+        Assert.Equal(2, NetworkNPCFactory.RetrieveNPCIndex("NPC_2_15"));
+        Assert.Equal(15, NetworkNPCFactory.RetrieveNPCSpawnIndex("NPC_2_15"));
+    }
+
+    [Theory]
+    [InlineData(2, "L", 1)]
+    [InlineData(2, "LR", 0)]
+    [InlineData(3, "RRR", 0)]
+    [InlineData(3, "RL", 0)]
+    public void ArmourWrapsWithinMaxEquipment(int max, string presses, int expected)
+    {
+        var g = new GameObject("Hands").AddComponent<HeroCustomizeArmorController>();
+        g.MaxEquipment = max;
+        foreach (char p in presses) if (p == 'L') g.Left(); else g.Right();
+        Assert.Equal(expected, g.PropertyValue);
+    }
+
+    [Fact]
+    public void ConsoleShowsTheLastTenLinesNewestFirst()
+    {
+        var net = ChatRoom("9100").Net;
+        for (int i = 1; i <= 12; i++) net.DisplayMessage("line " + i);
+        var lines = net.console.text.Split('\n');
+        Assert.Equal(10, lines.Length);
+        Assert.Equal("line 12", lines[0]);
+        Assert.Equal("line 3", lines[9]);
+    }
+}
