@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Loader;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -7,8 +10,34 @@ using Xunit;
 /// <summary>EasyNetwork's chat/counter room and MMO room, their scenes built as the scenes hold them.</summary>
 public class DemoTests : SceneTest
 {
+    readonly Peer own = Peer.Own();
+
+    public override void Dispose()
+    {
+        own.Dispose();
+        base.Dispose();
+    }
+
     public class Chat { public NetworkController Net; public MainMenuController Menu; public AttemptingMenuController Attempt; public GameScreenController Game; public CharacterCustomizeController Custom; public ChatBoxController Box; }
-    public class Mmo { public NetworkController Net; public LoginController Login; public HeroCustomizeController Hero; public HeroCustomizeArmorController[] Gear; public MMOController Game; public EnvironmentController Env; public SelectorController Selector; public CameraController Cams; public ChatBoxController Box; }
+    public class Mmo { public NetworkController Net; public LoginController Login; public HeroCustomizeController Hero; public HeroCustomizeArmorController[] Gear; public MMOController Game; public EnvironmentController Env; public SelectorController Selector; public CameraController Cams; public ChatBoxController Box;
+        public string Names(Transform t) { return string.Join(",", t.Cast<Transform>().Select(c => c.name + c.position)); } }
+
+    class Copy : AssemblyLoadContext
+    {
+        static readonly string[] names = { "Game", "UnityEngine", "ETCJoystick", "LitJson", "Tests", "System.Runtime.Serialization.Formatters" };
+        public Copy() : base(true) { }
+        protected override Assembly Load(AssemblyName n) { return names.Contains(n.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, n.Name + ".dll")) : null; }
+    }
+
+    /// <summary>A second peer whose copy also holds this assembly, to build the same scene there, and its own serializer, so what it receives is of its own types.</summary>
+    protected static Peer Second(string room, out dynamic scene, params object[] args)
+    {
+        var copy = new Copy();
+        var peer = (Peer)typeof(Peer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0].Invoke(new object[] { copy });
+        using (copy.EnterContextualReflection())
+            scene = copy.LoadFromAssemblyName(new AssemblyName("Tests")).GetType("DemoTests").GetMethod(room).Invoke(null, args);
+        return peer;
+    }
 
     static T Add<T>(string name, GameObject parent, bool active = true) where T : Component
     {
@@ -112,7 +141,7 @@ public class DemoTests : SceneTest
         m.Cams = Add<CameraController>("Cameras", root);
         var eye = Add<Camera>("Eye", Add<MainCameraController>("Main", m.Cams.gameObject, false).gameObject);
         eye.tag = "MainCamera";
-        eye.transform.localPosition = new Vector3(0, 10, -10);
+        eye.transform.localPosition = new Vector3(0, 10, 0);
         Add<Camera>("Customize", m.Cams.gameObject);
 
         m.Login = Add<LoginController>("Login", root);
@@ -169,5 +198,75 @@ public class DemoTests : SceneTest
         Assert.Equal(10, lines.Length);
         Assert.Equal("line 12", lines[0]);
         Assert.Equal("line 3", lines[9]);
+    }
+
+    static bool Active(Component c) { return c.gameObject.activeSelf; }
+
+    [Fact]
+    public void ChatRoomCountsChatsAndNamesAcrossTwoPeers()
+    {
+        var c = ChatRoom("9110");
+        dynamic d;
+        using var b = Second("ChatRoom", out d, "9110");
+        c.Menu.HostBT();
+        Assert.True(Active(c.Attempt) && !Active(c.Menu));
+        Assert.True(Peer.Until(() => own.Events.Contains("Connected"), own));
+        EngineLoop.Advance(0.9f);
+        Assert.True(Active(c.Attempt));
+        EngineLoop.Advance(0.2f);
+        Assert.True(Active(c.Game) && Active(c.Custom) && !Active(c.Attempt));
+        d.Menu.JoinBT();
+        Assert.True(Peer.Until(() => d.Game.gameObject.activeSelf, own, b));
+        c.Game.IncrementBT();
+        Peer.Wait(0.2, own, b);
+        d.Game.IncrementBT();
+        Peer.Wait(0.2, own, b);
+        c.Game.IncrementBT();
+        Assert.True(Peer.Until(() => c.Game.counterL.text == "Counter: 3" && d.Game.counterL.text == "Counter: 3", own, b));
+        d.Custom.UsernameTF.text = "bob";
+        d.Custom.OkBT();
+        Assert.True(Peer.Until(() => !d.Custom.gameObject.activeSelf, own, b));
+        d.Box.MessageIF.text = "hello";
+        d.Box.SendBT();
+        Assert.True(Peer.Until(() => c.Net.console.text == "bob said: hello", own, b));
+        Assert.Equal("", d.Box.MessageIF.text);
+        Assert.Equal("CurrentId: 0, Username: NA", c.Net.statusL.text);
+        Assert.Equal("CurrentId: 1, Username: bob", d.Net.statusL.text);
+        Assert.Equal("Players\nNA\nbob\n", c.Net.usersL.text);
+        c.Game.DisconnectBT();
+        Assert.True(Active(c.Menu) && !Active(c.Game));
+        Assert.True(Peer.Until(() => d.Menu.gameObject.activeSelf && !d.Game.gameObject.activeSelf, b));
+    }
+
+    [Fact]
+    public void AttemptingReturnsToTheMenuOnFailureAndCancel()
+    {
+        var c = ChatRoom("9111");
+        c.Menu.JoinBT();
+        Assert.True(Active(c.Attempt) && !Active(c.Menu));
+        Assert.True(Peer.Until(() => Active(c.Menu), own));
+        Assert.Equal("Failed to connect.", c.Net.console.text);
+        Assert.False(Active(c.Attempt));
+        c.Menu.HostBT();
+        c.Attempt.CancelBT();
+        Assert.True(Active(c.Menu) && !Active(c.Attempt));
+    }
+
+    [Theory]
+    [InlineData("hi", true)]
+    [InlineData("h", false)]
+    [InlineData(" hi", false)]
+    [InlineData("\thi", false)]
+    [InlineData("\nhi", false)]
+    public void ChatSendsTwoCharactersOrMoreNotStartingBlank(string text, bool sent)
+    {
+        var c = ChatRoom("9112");
+        c.Menu.HostBT();
+        Assert.True(Peer.Until(() => c.Box.isActiveAndEnabled, own));
+        c.Box.MessageIF.text = text;
+        Input.PressKey(KeyCode.Return);
+        Peer.Wait(0.1, own);
+        Assert.Equal(sent ? "NA said: " + text : "", c.Net.console.text);
+        Assert.Equal("", c.Box.MessageIF.text);
     }
 }
