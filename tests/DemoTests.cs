@@ -20,7 +20,7 @@ public class DemoTests : SceneTest
 
     public class Chat { public NetworkController Net; public MainMenuController Menu; public AttemptingMenuController Attempt; public GameScreenController Game; public CharacterCustomizeController Custom; public ChatBoxController Box; }
     public class Mmo { public NetworkController Net; public LoginController Login; public HeroCustomizeController Hero; public HeroCustomizeArmorController[] Gear; public MMOController Game; public EnvironmentController Env; public SelectorController Selector; public CameraController Cams; public ChatBoxController Box;
-        public string Names(Transform t) { return string.Join(",", t.Cast<Transform>().Select(c => c.name + c.position)); } }
+        public string Names(Transform t) { return string.Join(",", t.Cast<Transform>().Select(c => c.name).OrderBy(n => n)); } }
 
     class Copy : AssemblyLoadContext
     {
@@ -268,5 +268,110 @@ public class DemoTests : SceneTest
         Peer.Wait(0.1, own);
         Assert.Equal(sent ? "NA said: " + text : "", c.Net.console.text);
         Assert.Equal("", c.Box.MessageIF.text);
+    }
+
+    static bool Cam(Mmo m, int i) { return m.Cams.transform.GetChild(i).gameObject.activeSelf && !m.Cams.transform.GetChild(1 - i).gameObject.activeSelf; }
+
+    /// <summary>Hosts the MMO room as alice and enters the world.</summary>
+    Mmo Enter(string port, out PlayerController p)
+    {
+        var m = MmoRoom(port, "alice");
+        m.Login.HostBT();
+        Assert.True(Peer.Until(() => m.Env.players.childCount == 1, own));
+        var player = p = m.Env.players.GetChild(0).GetComponent<PlayerController>();
+        m.Hero.ContinueBT();
+        Assert.True(Peer.Until(() => player.Initialized, own));
+        return m;
+    }
+
+    [Fact]
+    public void HeroCustomizeDressesAndContinueEntersTheWorld()
+    {
+        var m = MmoRoom("9120", "alice");
+        m.Login.HostBT();
+        Assert.True(Active(m.Hero) && !Active(m.Login) && !m.Env.LoginTransform.gameObject.activeSelf && Cam(m, 1));
+        Assert.Equal("alice", LoginController.Username);
+        Assert.True(Peer.Until(() => m.Env.players.childCount == 1, own));
+        var p = m.Env.players.GetChild(0).GetComponent<PlayerController>();
+        Assert.Equal("alice", p.name);
+        Assert.Contains("alice Logged in...", m.Net.console.text);
+        m.Gear[3].Left();
+        Assert.True(Peer.Until(() => p.equipment[3].childCount == 1 && p.equipment[3].GetChild(0).name == "Head1(Clone)", own));
+        m.Hero.ContinueBT();
+        Assert.True(Cam(m, 0) && !Active(m.Hero));
+        Assert.True(Peer.Until(() => p.Initialized, own));
+        Input.PressKey(KeyCode.W);
+        Assert.True(Peer.Until(() => p.transform.position.z > 1, own));
+        Assert.True(p.OrganicObjectInfoAggregate.TargetPosition.z >= 1000);
+        Input.ReleaseKey(KeyCode.W);
+        Peer.Wait(0.1, own);
+        Assert.Equal(p.transform.position, m.Cams.transform.GetChild(0).position);
+        m.Box.MessageIF.text = "hi";
+        m.Box.SendBT();
+        Assert.True(Peer.Until(() => p.transform.Find("InfoIcon(Clone)") != null, own));
+    }
+
+    [Fact]
+    public void SelectingTargetsAnNpcThatInflictDamageHits()
+    {
+        var m = Enter("9121", out var p);
+        m.Game.AddChickenBT();
+        Assert.True(Peer.Until(() => m.Env.npcs.childCount == 1, own));
+        var npc = m.Env.npcs.GetChild(0).GetComponent<NPCController>();
+        Assert.Equal("NPC_0_1", npc.name);
+        Assert.Contains("Chicken has been summoned!", m.Net.console.text);
+        Assert.True(Peer.Until(() => own.Events.Any(e => e.StartsWith("ServerPropertyChange NPC_0_1") && e.Contains("_state: 3"))
+            && Vector3.Distance(npc.transform.position, p.transform.position) > 0.8f, own));
+        Input.Click(npc.transform.position);
+        Assert.True(Peer.Until(() => m.Selector.detailsTextL.text == "Chicken", own));
+        Assert.Equal("NPC_0_1", p.OrganicObjectInfoAggregate.TargetId);
+        Assert.Equal("NPC_0_1", ((OrganicObjectInfo)EasyNetwork.EZN.GetCurrentProperty("OrganicObjectInfo")).TargetId);
+        p.InflictDamage();
+        Assert.True(Peer.Until(() => p.animationController.playing, own));
+        Assert.Equal("Wave", p.RenderObject.GetComponent<Animation>().playing);
+        Assert.True(Peer.Until(() => npc.OrganicObjectInfoAggregate.TargetId == "0", own));
+        Assert.Equal("100", m.Env.temp.Find("DamageIcon(Clone)").GetChild(0).GetComponent<TextMesh>().text);
+        Input.Click(new Vector3(50, 0, 50));
+        Assert.True(Peer.Until(() => p.OrganicObjectInfoAggregate.TargetId == "", own));
+        Assert.False(Active(m.Selector.detailsTextL));
+    }
+
+    [Fact]
+    public void DisconnectClearsTheEnvironmentAndFactories()
+    {
+        var m = Enter("9122", out var p);
+        m.Game.AddChickenBT();
+        m.Game.AddChickenBT();
+        Assert.True(Peer.Until(() => m.Names(m.Env.npcs) == "NPC_0_1,NPC_0_2", own));
+        m.Game.Invoke("DisconnectBT", 0); // within a frame, as a click
+        Peer.Wait(0.1, own);
+        Assert.Equal("", m.Names(m.Env.players) + m.Names(m.Env.npcs) + m.Names(m.Env.temp));
+        Assert.False(NetworkNPCFactory.ValidateNPC("NPC_0_1") || NetworkPlayerFactory.ValidatePlayer(0));
+        Assert.True(Cam(m, 1));
+        Assert.Contains("alice Logged out...", m.Net.console.text);
+    }
+
+    [Fact]
+    public void MmoRoomAcrossTwoPeers()
+    {
+        var m = Enter("9123", out var p);
+        dynamic d;
+        using var b = Second("MmoRoom", out d, "9123", "bob");
+        d.Login.JoinBT();
+        Assert.True(Peer.Until(() => d.Names(d.Env.players) == "alice,bob", own, b));
+        d.Hero.ContinueBT();
+        Assert.True(Peer.Until(() => m.Names(m.Env.players) == "alice,bob", own, b));
+        Input.PressKey(KeyCode.W);
+        Assert.True(Peer.Until(() => d.Env.players.Find("alice").position.z > 1f && d.Env.temp.Find("Render").position.z > 0.5f, own, b));
+        Input.ReleaseKey(KeyCode.W);
+        d.Game.AddChickenBT();
+        Assert.True(Peer.Until(() => m.Env.npcs.Find("NPC_0_1") != null && d.Env.npcs.Find("NPC_0_1") != null, own, b));
+        Assert.Contains("Chicken has been summoned!", (string)d.Net.console.text);
+        Input.PressKey(KeyCode.T);
+        Assert.True(Peer.Until(() => b.Received.Any(r => r.msg.ToString().Contains("NPC_0_1")) && d.Env.temp.Find("DamageIcon(Clone)") != null, own, b));
+        Assert.Equal("0", NetworkPlayerFactory.RetrieveController(1).OrganicObjectInfoAggregate.TargetId);
+        b.Ezn("Disconnect");
+        Assert.True(Peer.Until(() => m.Env.players.childCount == 1 && d.Env.players.childCount == 0, own, b));
+        Assert.Contains("bob Logged out...", m.Net.console.text);
     }
 }
