@@ -233,6 +233,9 @@ public class DemoTests : SceneTest
         Assert.Equal("CurrentId: 0, Username: NA", c.Net.statusL.text);
         Assert.Equal("CurrentId: 1, Username: bob", d.Net.statusL.text);
         Assert.Equal("Players\nNA\nbob\n", c.Net.usersL.text);
+        c.Custom.OkBT();
+        Assert.True(Peer.Until(() => !Active(c.Custom), own, b));
+        Assert.Equal("NA", EasyNetwork.EZN.GetCurrentProperty("Username"));
         c.Game.DisconnectBT();
         Assert.True(Active(c.Menu) && !Active(c.Game));
         Assert.True(Peer.Until(() => d.Menu.gameObject.activeSelf && !d.Game.gameObject.activeSelf, b));
@@ -301,9 +304,11 @@ public class DemoTests : SceneTest
         Assert.True(Cam(m, 0) && !Active(m.Hero));
         Assert.True(Peer.Until(() => p.Initialized, own));
         Input.PressKey(KeyCode.W);
+        Input.PressKey(KeyCode.D);
         Assert.True(Peer.Until(() => p.transform.position.z > 1, own));
-        Assert.True(p.OrganicObjectInfoAggregate.TargetPosition.z >= 1000);
+        Assert.Equal(new Vector3(1000, 0, 1000), p.OrganicObjectInfoAggregate.TargetPosition);
         Input.ReleaseKey(KeyCode.W);
+        Input.ReleaseKey(KeyCode.D);
         Peer.Wait(0.1, own);
         Assert.Equal(p.transform.position, m.Cams.transform.GetChild(0).position);
         m.Box.MessageIF.text = "hi";
@@ -355,20 +360,24 @@ public class DemoTests : SceneTest
     public void MmoRoomAcrossTwoPeers()
     {
         var m = Enter("9123", out var p);
+        m.Game.AddChickenBT();
+        m.Env.npcs.GetChild(0).GetComponent<NPCController>().Speed = 0; // roams once, never arrives: shares no more changes
+        Peer.Wait(0.1, own);
         dynamic d;
         using var b = Second("MmoRoom", out d, "9123", "bob");
         d.Login.JoinBT();
         Assert.True(Peer.Until(() => d.Names(d.Env.players) == "alice,bob", own, b));
+        Assert.Equal("NPC_0_1", d.Names(d.Env.npcs));
         d.Hero.ContinueBT();
         Assert.True(Peer.Until(() => m.Names(m.Env.players) == "alice,bob", own, b));
         Input.PressKey(KeyCode.W);
         Assert.True(Peer.Until(() => d.Env.players.Find("alice").position.z > 1f && d.Env.temp.Find("Render").position.z > 0.5f, own, b));
         Input.ReleaseKey(KeyCode.W);
         d.Game.AddChickenBT();
-        Assert.True(Peer.Until(() => m.Env.npcs.Find("NPC_0_1") != null && d.Env.npcs.Find("NPC_0_1") != null, own, b));
+        Assert.True(Peer.Until(() => m.Names(m.Env.npcs) == "NPC_0_1,NPC_0_2" && d.Names(d.Env.npcs) == "NPC_0_1,NPC_0_2", own, b));
         Assert.Contains("Chicken has been summoned!", (string)d.Net.console.text);
         Input.PressKey(KeyCode.T);
-        Assert.True(Peer.Until(() => b.Received.Any(r => r.msg.ToString().Contains("NPC_0_1")) && d.Env.temp.Find("DamageIcon(Clone)") != null, own, b));
+        Assert.True(Peer.Until(() => b.Received.Any(r => r.msg.ToString().Contains("NPC_0_2")) && d.Env.temp.Find("DamageIcon(Clone)") != null, own, b));
         Assert.Equal("0", NetworkPlayerFactory.RetrieveController(1).OrganicObjectInfoAggregate.TargetId);
         b.Ezn("Disconnect");
         Assert.True(Peer.Until(() => m.Env.players.childCount == 1 && d.Env.players.childCount == 0, own, b));
