@@ -54,15 +54,15 @@ public class GameScreenTests : SceneTest
     [Fact]
     public void CreatureListShowsPlayerAndCardsSortedByRating()
     {
-        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 250 狼", "2 980 变异狐妖", "3 510 猪蹄子"));
+        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 250 狼", "2 1020 变异狐妖", "3 510 猪蹄子"));
         var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
         EngineLoop.Step();
 
         Assert.Equal(new[] { "阿狸", "3", "50/900", "100", "7", "100", "7", "12", "妖灵：3/12" },
             new[] { lm.nichengUI, lm.dengjiUI, lm.jingyanUI, lm.jinbiUI, lm.lingshiUI, lm.jinbiUI1, lm.lingshiUI1, lm.shouyiTxt, lm.yaolingSize }.Select(t => t.text));
         var cards = Cards(lm.yaolingBG);
-        Assert.Equal(new[] { "980", "510", "250" }, cards.Select(c => c.GetComponent<YLUI>().yaoling.xing));
-        Assert.Equal(new[] { "星级：9星(980)", "种族：变异狐妖", "生命：100", "攻击：22", "防御：5", "暴击：3", "暴伤：150", "移速：25", "1" },
+        Assert.Equal(new[] { "1020", "510", "250" }, cards.Select(c => c.GetComponent<YLUI>().yaoling.xing));
+        Assert.Equal(new[] { "星级：10星(1020)", "种族：变异狐妖", "生命：100", "攻击：22", "防御：5", "暴击：3", "暴伤：150", "移速：25", "1" },
             Enumerable.Range(1, 9).Select(i => cards[0].GetChild(0).GetChild(i).GetComponent<Text>().text));
         Assert.Equal("2", Txt(cards[1], "卡片/编号"));
         Assert.Equal(new[] { false, true, false }, cards.Select(c => c.Find("卡片/猪蹄子").gameObject.activeSelf));
@@ -70,6 +70,11 @@ public class GameScreenTests : SceneTest
         Assert.Equal(Color.white, cards[1].GetChild(0).GetComponent<Image>().color);
         cards[1].GetComponent<YLUI>().ZTZTiShi();
         Assert.Contains("猪蹄子体质极弱", TiShi.msg);
+
+        ClientControl.playerInfo = new GamePlayerInfo();
+        lm.gameObject.AddComponent<FB>().LoadTest2();
+        Assert.Equal("AttTest2", SceneManager.lastLoaded);
+        Assert.Equal(new object[] { "变异狐妖", 22 }, new object[] { ClientControl.playerInfo.zhongzu, ClientControl.playerInfo.gongJi });
     }
 
     [Fact]
@@ -99,6 +104,8 @@ public class GameScreenTests : SceneTest
         cards[2].GetComponent<YLUI>().Add();
         Assert.Equal("狐妖\n4星(400)", Txt(xj.fuUI, "名称"));
         Assert.Same(OnTimePlayer._yaoling[2], YLXJ.fu);
+        gc.GetComponent<LoadMessage>().YuanXiao();
+        Assert.Contains("糖心儿", TiShi.msg);
     }
 
     [Theory]
@@ -145,6 +152,10 @@ public class GameScreenTests : SceneTest
         ClientControl.fbmsg = new FBMsg();
         GameGift.fbGift = string.Empty;
         var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
+        lm.ChangeshangchangObj();
+        lm.ChangefubenObj();
+        Assert.True(lm.shangchangObj.activeSelf && lm.fubenObj.activeSelf);
+        lm.ChangefubenObj();
         string asked = null;
         using (var http = new HttpListener())
         {
@@ -158,10 +169,12 @@ public class GameScreenTests : SceneTest
                 t.Result.Response.Close();
             });
             lm.ChangeFBUI();
-            for (int i = 0; i < 500 && !lm.fubenObj.activeSelf; i++) { Thread.Sleep(10); EngineLoop.Step(); }
+            for (int i = 0; i < 500 && lm.fubenBG.childCount == 0; i++) { Thread.Sleep(10); EngineLoop.Step(); }
         }
         EngineLoop.Step();
         Assert.Equal("/副本.txt", asked);
+        Assert.True(lm.fubenObj.activeSelf);
+        Assert.False(lm.shangchangObj.activeSelf);
         var cards = Cards(lm.fubenBG);
         Assert.Equal(2, cards.Length);
         Assert.Equal(new[] { "昆仑", "击杀小怪3%几率获得40金币", "击杀小怪0.5%几率获得变异狐妖", "通关副本获得200金币" },
@@ -179,5 +192,27 @@ public class GameScreenTests : SceneTest
         Assert.Equal("狐妖 9星(980)", ClientControl.yaolingStar);
         var p = ClientControl.playerInfo;
         Assert.Equal(new object[] { "狐妖", 100, 22, 5, 3, 150, 5 }, new object[] { p.zhongzu, p.hp, p.gongJi, p.fangYu, p.baoJi, p.baoShang, p.yiSu });
+    }
+
+    [Theory]
+    [InlineData("1", "军团长", "您开启了远古巨龙！", null)]
+    [InlineData("1", "军团成员", "远古巨龙未开启，请联系军团长！", null)]
+    [InlineData("0", "军团成员", "", "JL")]
+    public void LegionDragon(string jushou, string post, string tip, string scene)
+    {
+        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 250 狼"));
+        OnTimePlayer.juntuan = new JunTuanInfo { juntuanjushou = jushou };
+        OnTimePlayer.guanyuan = post;
+        ClientControl.playerInfo = new GamePlayerInfo();
+        var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
+        lm.LoadFUList(Dungeons);
+        EngineLoop.Step();
+        Cards(lm.fubenBG)[0].GetComponent<FBGuid>().LoadJL();
+        EngineLoop.Step();
+        Assert.Equal(tip, TiShi.msg);
+        Assert.Equal(scene != null, lm.shangchangObj.activeSelf);
+        if (scene == null) return;
+        Cards(lm.chuzhengBG)[0].GetComponent<CZGuid>().Load();
+        Assert.Equal(new[] { "2", scene }, new[] { ClientControl.gameType, SceneManager.lastLoaded });
     }
 }

@@ -149,12 +149,15 @@ namespace UnityEngine
             f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)to.gameObject : f.FieldType == typeof(Transform) ? to : to.gameObject.GetComponent(f.FieldType));
         }
 
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         internal static Type FindType(string name)
         {
+            Type t;
+            if (types.TryGetValue(name, out t)) return t;
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == typeof(Object).Assembly ? 1 : 0))
             {
-                Type t = a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
-                if (t != null) return t;
+                t = a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+                if (t != null) return types[name] = t;
             }
             throw new ArgumentException("No component type " + name);
         }
