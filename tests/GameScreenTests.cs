@@ -1,4 +1,5 @@
 using System;
+using EasyNetwork;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -19,6 +20,34 @@ public class GameScreenTests : SceneTest
         OnTimePlayer.shouyi = "12";
         YLXJ.zhu = YLXJ.fu = null;
         YLXJ.canShowXJ = false;
+        GameGift.fbGift = string.Empty;
+        OnTimePlayer.zhanghao = "tester";
+        OnTimePlayer.yidenglu = false;
+    }
+
+    Peer server, me;
+    public override void Dispose()
+    {
+        base.Dispose();
+        me?.Dispose();
+        server?.Dispose();
+    }
+
+    // The server's side played by a second copy; ScriptsControl (kept from the first scene) joins it on the test's port.
+    void Online(int port)
+    {
+        server = new Peer();
+        me = Peer.Own();
+        server.Host(port);
+        new GameObject("ScriptsControl").AddComponent<ClientControl>();
+        EZN.Join(port, ClientControl.serverIP);
+        Assert.True(Peer.Until(() => EZN.CurrentId == 1, me, server));
+    }
+
+    void Answer(string msg, Func<bool> done)
+    {
+        server.Send(msg, 1);
+        Assert.True(Peer.Until(done, me, server));
     }
 
     static string YL(params string[] c) =>
@@ -54,12 +83,15 @@ public class GameScreenTests : SceneTest
     [Fact]
     public void CreatureListShowsPlayerAndCardsSortedByRating()
     {
-        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 250 狼", "2 1020 变异狐妖", "3 510 猪蹄子"));
+        OnTimePlayer._yaoling = new System.Collections.Generic.List<YaoLing>();
+        Online(5101);
         var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
-        EngineLoop.Step();
-
-        Assert.Equal(new[] { "阿狸", "3", "50/900", "100", "7", "100", "7", "12", "妖灵：3/12" },
-            new[] { lm.nichengUI, lm.dengjiUI, lm.jingyanUI, lm.jinbiUI, lm.lingshiUI, lm.jinbiUI1, lm.lingshiUI1, lm.shouyiTxt, lm.yaolingSize }.Select(t => t.text));
+        Answer("[刷新妖灵]" + YL("1 250 狼", "2 1020 变异狐妖"), () => Cards(lm.yaolingBG).Length == 2);
+        Assert.Equal("妖灵：2/12", lm.yaolingSize.text);
+        Answer("[刷新妖灵]" + YL("1 250 狼", "2 1020 变异狐妖", "3 510 猪蹄子"), () => Cards(lm.yaolingBG).Length == 3);
+        Answer("[收益]12", () => lm.shouyiTxt.text == "12");
+        Assert.Equal(new[] { "阿狸", "3", "50/900", "100", "7", "100", "7", "妖灵：3/12" },
+            new[] { lm.nichengUI, lm.dengjiUI, lm.jingyanUI, lm.jinbiUI, lm.lingshiUI, lm.jinbiUI1, lm.lingshiUI1, lm.yaolingSize }.Select(t => t.text));
         var cards = Cards(lm.yaolingBG);
         Assert.Equal(new[] { "1020", "510", "250" }, cards.Select(c => c.GetComponent<YLUI>().yaoling.xing));
         Assert.Equal(new[] { "星级：10星(1020)", "种族：变异狐妖", "生命：100", "攻击：22", "防御：5", "暴击：3", "暴伤：150", "移速：25", "1" },
@@ -71,16 +103,19 @@ public class GameScreenTests : SceneTest
         cards[1].GetComponent<YLUI>().ZTZTiShi();
         Assert.Contains("猪蹄子体质极弱", TiShi.msg);
 
-        ClientControl.playerInfo = new GamePlayerInfo();
+        Answer("[刷新]{\"nicheng\":\"阿狸\",\"dengji\":\"4\",\"jingyan\":\"0\",\"jinbi\":\"9\",\"lingshi\":\"1\"}|" + YL("3 510 猪蹄子"), () => Cards(lm.yaolingBG).Length == 1);
+        Assert.Equal(new[] { "0/1600", "9", "妖灵：1/12" }, new[] { lm.jingyanUI.text, lm.jinbiUI.text, lm.yaolingSize.text });
+
         lm.gameObject.AddComponent<FB>().LoadTest2();
         Assert.Equal("AttTest2", SceneManager.lastLoaded);
-        Assert.Equal(new object[] { "变异狐妖", 22 }, new object[] { ClientControl.playerInfo.zhongzu, ClientControl.playerInfo.gongJi });
+        Assert.Equal(new object[] { "猪蹄子", 23 }, new object[] { ClientControl.playerInfo.zhongzu, ClientControl.playerInfo.gongJi });
     }
 
     [Fact]
     public void SacrificePicksMainThenSecondWithTheirReasons()
     {
         OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 1000 狐妖", "2 400 狐妖", "3 900 狼", "4 200 狐妖"));
+        Online(5102);
         var gc = Game(typeof(LoadMessage), typeof(YLXJ));
         var xj = gc.GetComponent<YLXJ>();
         EngineLoop.Step();
@@ -104,6 +139,13 @@ public class GameScreenTests : SceneTest
         cards[2].GetComponent<YLUI>().Add();
         Assert.Equal("狐妖\n4星(400)", Txt(xj.fuUI, "名称"));
         Assert.Same(OnTimePlayer._yaoling[2], YLXJ.fu);
+        xj.XJ();
+        Assert.True(Peer.Until(() => server.Received.Any(r => r.msg.ToString().StartsWith("[献祭")), me, server));
+        Assert.Equal((object)("[献祭妖灵]tester|" + JsonMapper.ToJson(OnTimePlayer._yaoling[0]) + "|" + JsonMapper.ToJson(OnTimePlayer._yaoling[2])),
+            server.Received.Single(r => r.msg.ToString().StartsWith("[献祭")).msg);
+        Answer("[献祭成功]献祭成功！|" + YL("1 1100 狐妖", "3 900 狼"), () => Cards(gc.GetComponent<LoadMessage>().yaolingBG).Length == 2);
+        Assert.Equal("献祭成功！", TiShi.msg);
+        Assert.False(xj.zhuUI.gameObject.activeSelf || xj.fuUI.gameObject.activeSelf);
         gc.GetComponent<LoadMessage>().YuanXiao();
         Assert.Contains("糖心儿", TiShi.msg);
     }
