@@ -1,10 +1,11 @@
 using System;
-using EasyNetwork;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using EasyNetwork;
 using LitJson;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,7 +18,7 @@ public class GameScreenTests : SceneTest
     {
         ClientControl.serverIP = "127.0.0.1";
         OnTimePlayer._player = new PlayerInfo { nicheng = "阿狸", dengji = "3", jingyan = "50", jinbi = "100", lingshi = "7" };
-        OnTimePlayer.shouyi = "12";
+        OnTimePlayer.shouyi = "0";
         YLXJ.zhu = YLXJ.fu = null;
         YLXJ.canShowXJ = false;
         GameGift.fbGift = string.Empty;
@@ -53,6 +54,8 @@ public class GameScreenTests : SceneTest
     static string YL(params string[] c) =>
         "[" + string.Join(",", c.Select(s => s.Split(' ')).Select(p => $"{{\"id\":\"{p[0]}\",\"xing\":\"{p[1]}\",\"zhongzu\":\"{p[2]}\",\"shengming\":\"100\",\"gongji\":\"2{p[0]}\",\"fangyu\":\"5\",\"baoji\":\"3\",\"baoshang\":\"150\",\"yisu\":\"5\"}}")) + "]";
 
+    static List<YaoLing> Creatures(params string[] c) => JsonMapper.ToObject<List<YaoLing>>(YL(c));
+
     // GameControl as scene "Game" holds it: the scripts, each Text/Transform/GameObject field a scene object (panels inactive).
     static GameObject Game(params Type[] scripts)
     {
@@ -83,7 +86,7 @@ public class GameScreenTests : SceneTest
     [Fact]
     public void CreatureListShowsPlayerAndCardsSortedByRating()
     {
-        OnTimePlayer._yaoling = new System.Collections.Generic.List<YaoLing>();
+        OnTimePlayer._yaoling = new List<YaoLing>();
         Online(5101);
         var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
         Answer("[刷新妖灵]" + YL("1 250 狼", "2 1020 变异狐妖"), () => Cards(lm.yaolingBG).Length == 2);
@@ -114,7 +117,7 @@ public class GameScreenTests : SceneTest
     [Fact]
     public void SacrificePicksMainThenSecondWithTheirReasons()
     {
-        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 1000 狐妖", "2 400 狐妖", "3 900 狼", "4 200 狐妖"));
+        OnTimePlayer._yaoling = Creatures("1 1000 狐妖", "2 400 狐妖", "3 900 狼", "4 200 狐妖");
         Online(5102);
         var gc = Game(typeof(LoadMessage), typeof(YLXJ));
         var xj = gc.GetComponent<YLXJ>();
@@ -160,7 +163,7 @@ public class GameScreenTests : SceneTest
     [InlineData("狐妖", "猪蹄子", "300", null)]
     public void SacrificeCardReasons(string main, string species, string rating, string reason)
     {
-        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("2 " + rating + " " + species));
+        OnTimePlayer._yaoling = Creatures("2 " + rating + " " + species);
         var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
         YLXJ.zhu = new YaoLing { id = "1", xing = "1000", zhongzu = main };
         YLXJ.canShowXJ = true;
@@ -189,10 +192,9 @@ public class GameScreenTests : SceneTest
     [Fact]
     public void DungeonListToFight()
     {
-        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 250 狼", "2 980 狐妖"));
+        OnTimePlayer._yaoling = Creatures("1 250 狼", "2 980 狐妖");
         ClientControl.playerInfo = new GamePlayerInfo();
         ClientControl.fbmsg = new FBMsg();
-        GameGift.fbGift = string.Empty;
         var lm = Game(typeof(LoadMessage)).GetComponent<LoadMessage>();
         lm.ChangeshangchangObj();
         lm.ChangefubenObj();
@@ -242,7 +244,7 @@ public class GameScreenTests : SceneTest
     [InlineData("0", "军团成员", "", "JL")]
     public void LegionDragon(string jushou, string post, string tip, string scene)
     {
-        OnTimePlayer._yaoling = JsonMapper.ToObject<System.Collections.Generic.List<YaoLing>>(YL("1 250 狼"));
+        OnTimePlayer._yaoling = Creatures("1 250 狼");
         OnTimePlayer.juntuan = new JunTuanInfo { juntuanjushou = jushou };
         OnTimePlayer.guanyuan = post;
         ClientControl.playerInfo = new GamePlayerInfo();
