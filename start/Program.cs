@@ -8,6 +8,7 @@ namespace Start
     {
         static readonly Dictionary<string, Action<string[]>> programs = new Dictionary<string, Action<string[]>>
         {
+            { "client", ClientStart.Run },
             { "simple", SimpleExampleStart.Run },
         };
 
