@@ -29,9 +29,12 @@ public class GameScreenTests : SceneTest
     Peer server, me;
     public override void Dispose()
     {
-        base.Dispose();
+        // EZN handed its listener the handlers it had at Join (ClientControl's): take them back so Stop reaches no script.
+        if (me != null) foreach (var e in typeof(EZNetworkListener).GetEvents())
+                typeof(EZNetworkListener).GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         me?.Dispose();
         server?.Dispose();
+        base.Dispose();
     }
 
     // The server's side played by a second copy; ScriptsControl (kept from the first scene) joins it on the test's port.
