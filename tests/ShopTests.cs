@@ -38,10 +38,9 @@ public class ShopTests : SceneTest
 
     public override void Dispose()
     {
-        EngineLoop.Reset();
-        foreach (var p in new[] { other, own, server }) p?.Dispose();
-        // EZN hands its listeners on to the network when it joins, so Stop keeps those that left since: let them go.
+        // EZN handed the network the handlers it had at Join (ClientControl's): take them back so Stop reaches no script.
         foreach (var e in typeof(EZNetworkListener).GetEvents()) typeof(EZNetworkListener).GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        foreach (var p in new[] { other, own, server }) p?.Dispose();
         base.Dispose();
     }
 
@@ -100,8 +99,10 @@ public class ShopTests : SceneTest
         Assert.True(b.GetChild(0).GetChild(2).gameObject.activeSelf);
         b.GetComponent<YLShopGuid>().Buy();
         Sends("[购买妖灵]acc|" + JsonMapper.ToJson(new YLShopMsg { _name = "百虚", _type = "钻石", _price = "20" }));
-        Answer("[购买妖灵成功]" + P + "|[]|百虚", () => TiShi.msg == "成功购买 百虚！");
+        Answer("[购买妖灵成功]" + P + "|[{\"id\":\"1\",\"xing\":\"100\",\"zhongzu\":\"百虚\",\"yisu\":\"5\"}]|百虚", () => TiShi.msg == "成功购买 百虚！");
         Assert.Equal("77", OnTimePlayer._player.jinbi);
+        Assert.Equal("妖灵：1/12", lm.yaolingSize.text);
+        Assert.Equal("百虚", lm.yaolingBG.GetChild(0).GetComponent<YLUI>().yaoling.zhongzu);
         Answer("[购买妖灵失败]金币不足！", () => TiShi.msg == "金币不足！");
     }
 
