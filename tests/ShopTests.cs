@@ -286,6 +286,11 @@ public class ShopTests : SceneTest
         Assert.True(tc.shangchengBtn.activeSelf);
         tc.TiShiTJ();
         Assert.Equal("变异独角牛介绍", TiShi.msg);
+        var was = Console.Out;
+        var w = new System.IO.StringWriter();
+        Console.SetOut(w);
+        try { tc.Buy(); } finally { Console.SetOut(was); }
+        Assert.Contains("http://127.0.0.1/shop", w.ToString());
         tc.CloseUI();
         Assert.False(tc.tjUI.activeSelf);
     }
