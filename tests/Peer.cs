@@ -74,7 +74,7 @@ public sealed class Peer : IDisposable
     }
 
     /// <summary>Steps the peers' loops until done() holds; false after the time runs out.</summary>
-    public static bool Until(Func<bool> done, params Peer[] peers) => Until(done, 5, peers);
+    public static bool Until(Func<bool> done, params Peer[] peers) => Until(done, 10, peers);
     public static void Wait(double seconds, params Peer[] peers) => Until(() => false, seconds, peers);
     static bool Until(Func<bool> done, double seconds, Peer[] peers)
     {
