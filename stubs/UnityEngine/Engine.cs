@@ -43,7 +43,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
     }
 
@@ -266,16 +265,11 @@ namespace UnityEngine
     public class SphereCollider : Collider { public float radius = 0.5f; }
     public class BoxCollider : Collider { }
 
-    public enum ForceMode { Force, Impulse }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic, useGravity = true;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity = velocity + force; }
-
-        public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0f)
         {
             Vector3 d = transform.position - position;
             float dist = Vector3.Distance(transform.position, position);
@@ -303,15 +297,6 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public class Renderer : Component { public bool enabled = true; }
-
-    public class AudioSource : Behaviour
-    {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-    }
-
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -335,29 +320,22 @@ namespace UnityEngine
 
     public class Animation : Behaviour, System.Collections.IEnumerable
     {
-        public List<AnimationState> states = new List<AnimationState>();
-        public WrapMode wrapMode;
+        readonly List<AnimationState> states = new List<AnimationState>();
         public string playing;
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
         public System.Collections.IEnumerator GetEnumerator() { return states.GetEnumerator(); }
         public int GetClipCount() { return states.Count; }
         public void AddClip(AnimationClip clip, string name) { states.Add(new AnimationState { name = name, clip = clip }); }
-        public bool Play(string name) { if (this[name] == null) return false; playing = name; return true; }
-        public void CrossFade(string name) { Play(name); }
-        public void CrossFade(string name, float fadeLength) { Play(name); }
-        public bool IsPlaying(string name) { return playing == name; }
+        public void CrossFade(string name, float fadeLength) { if (this[name] != null) playing = name; }
         public void Stop() { playing = null; }
     }
 
     public class ParticleSystem : Component
     {
         public float startSpeed = 5f;
-        public bool isPlaying { get; private set; }
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
         public float rate;
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
 
         public struct MinMaxCurve
         {
@@ -384,15 +362,14 @@ namespace UnityEngine.AI
     /// <summary>Moves its object straight toward its destination at its speed while it is not stopped.</summary>
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, stoppingDistance;
-        public bool isStopped;
+        public float speed = 3.5f;
+        bool isStopped;
         public Vector3 destination;
         bool hasPath;
 
         public bool SetDestination(Vector3 target) { destination = target; hasPath = true; return true; }
         public void Stop() { isStopped = true; }
         public void Resume() { isStopped = false; }
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; } }
 
         internal override void Tick()
         {

@@ -203,7 +203,6 @@ namespace UnityEngine
     public static class EngineLoop
     {
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-        public static int frameCount { get; private set; }
         internal static Thread thread = Thread.CurrentThread;
 
         /// <summary>Runs an action on the loop's thread at the start of the next frame (safe from any thread).</summary>
@@ -218,10 +217,8 @@ namespace UnityEngine
         public static void Step(float deltaTime = 0.02f)
         {
             thread = Thread.CurrentThread;
-            frameCount++;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += deltaTime;
             Input.BeginFrame();
             Action a;
             while (posted.TryDequeue(out a))
@@ -265,7 +262,7 @@ namespace UnityEngine
             Scene.Clear();
             Action a;
             while (posted.TryDequeue(out a)) { }
-            Time.time = Time.unscaledTime = 0; Time.timeScale = 1; Time.deltaTime = 0;
+            Time.time = 0; Time.timeScale = 1; Time.deltaTime = 0;
             Input.Clear();
             Resources.loaded.Clear();
             UnityEngine.SceneManagement.SceneManager.loaded.Clear();
@@ -287,7 +284,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new KeyValuePair<string, float[]>(methodName, new[] { Time.time + time, repeatRate })); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.Key == methodName); }
 
         internal void RunInvokes()
         {
@@ -311,9 +307,6 @@ namespace UnityEngine
             MethodInfo m = Scene.Find(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; routines.Remove(routine); } }
-        public void StopCoroutine(IEnumerator routine) { StopCoroutine(routines.FirstOrDefault(r => r.routine == routine)); }
-        public void StopCoroutine(string methodName) { foreach (var r in routines.Where(r => r.routine.GetType().Name.Contains("<" + methodName + ">")).ToArray()) StopCoroutine(r); }
         public void StopAllCoroutines() { foreach (var r in routines) r.done = true; routines.Clear(); }
 
         internal void RunCoroutines()
@@ -363,24 +356,18 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public static class Time
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float timeScale = 1f;
-        public static float fixedDeltaTime = 0.02f;
     }
 
     public static class Application
     {
         internal static volatile bool quitting;
-        public static bool isPlaying { get { return true; } }
         public static void Quit() { quitting = true; }
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
-        public static string persistentDataPath { get { return Environment.CurrentDirectory; } }
     }
 
     public static class Debug
@@ -389,7 +376,6 @@ namespace UnityEngine
         public static event Action<string> logged;
         static void Write(string line) { Console.WriteLine(line); var l = logged; if (l != null) l(line); }
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogException(Exception e) { Write("Exception: " + e); }
     }

@@ -31,9 +31,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue, maxValue = 1f;
+        public float maxValue = 1f;
         float _value;
-        public float value { get { return _value; } set { _value = value < minValue ? minValue : value > maxValue ? maxValue : value; } }
+        public float value { get { return _value; } set { _value = value < 0 ? 0 : value > maxValue ? maxValue : value; } }
     }
 
     public class InputField : Selectable
