@@ -26,7 +26,7 @@ public class Att_TianMiGJ : MonoBehaviour
     }
 
 
-    private float t;
+    private float t = 4;
     public Text jnText;
     public GameObject n1;
     public GameObject n2;
@@ -37,8 +37,7 @@ public class Att_TianMiGJ : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Recharge runs only below six charges: one charge every 4 seconds. t starts at 0, so the
-        // first charge arrives on the first frame.
+        // Recharge runs only below six charges: one charge every 4 seconds.
         if (sfCount < 6)
         {
             t -= Time.deltaTime;

@@ -21,7 +21,7 @@ public class Att_XiongMaoQuan : MonoBehaviour {
     }
 
 
-    private float t;
+    private float t = 4;
     public Text jnText;
     public GameObject n1;
     public GameObject n2;
@@ -31,7 +31,6 @@ public class Att_XiongMaoQuan : MonoBehaviour {
     public GameObject n6;
     // Update is called once per frame
     void Update () {
-        // t starts at 0, so the first missing charge returns on the first frame.
         if (sfCount < 6)
         {
             t -= Time.deltaTime;

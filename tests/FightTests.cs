@@ -298,7 +298,7 @@ public class FightTests : SceneTest
             if (body.velocity.z == v) break;
             v = body.velocity.z;
         }
-        Assert.Equal(6, uses); // the first frame tops the five up to six
+        Assert.Equal(5, uses);
         Assert.Equal(0, s.sfCount);
         Assert.NotNull(GameObject.Find("TangXin1"));
         EngineLoop.Advance(3.9f);
