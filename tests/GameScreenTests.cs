@@ -29,9 +29,7 @@ public class GameScreenTests : SceneTest
     Peer server, me;
     public override void Dispose()
     {
-        // EZN handed its listener the handlers it had at Join (ClientControl's): take them back so Stop reaches no script.
-        if (me != null) foreach (var e in typeof(EZNetworkListener).GetEvents())
-                typeof(EZNetworkListener).GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        if (me != null) ReleaseHandedOnHandlers();
         me?.Dispose();
         server?.Dispose();
         base.Dispose();
@@ -59,19 +57,12 @@ public class GameScreenTests : SceneTest
 
     static List<YaoLing> Creatures(params string[] c) => JsonMapper.ToObject<List<YaoLing>>(YL(c));
 
-    // GameControl as scene "Game" holds it: the scripts, each Text/Transform/GameObject field a scene object (panels inactive).
+    // GameControl as scene "Game" holds it: the scripts, each UI field a scene object (panels inactive).
     static GameObject Game(params Type[] scripts)
     {
         var gc = new GameObject("GameControl");
         gc.SetActive(false);
-        foreach (var t in scripts)
-        {
-            var s = gc.AddComponent(t);
-            foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
-                if (f.FieldType == typeof(Text)) f.SetValue(s, Make<Text>(f.Name));
-                else if (f.FieldType == typeof(Transform)) f.SetValue(s, Make<RectTransform>(f.Name));
-                else if (f.FieldType == typeof(GameObject)) { var o = new GameObject(f.Name); o.SetActive(false); f.SetValue(s, o); }
-        }
+        foreach (var t in scripts) FillFields((MonoBehaviour)gc.AddComponent(t));
         var xj = gc.GetComponent<YLXJ>();
         if (xj != null) foreach (var slot in new[] { xj.zhuUI, xj.fuUI })
             {

@@ -21,6 +21,28 @@ public abstract class SceneTest : IDisposable
         File.Delete(PlayerPrefs.path);
     }
 
+    /// <summary>EZN handed its listener the handlers it had at Join (ClientControl's): take them back so Stop reaches no script.</summary>
+    protected static void ReleaseHandedOnHandlers()
+    {
+        foreach (var e in typeof(EasyNetwork.EZNetworkListener).GetEvents())
+            typeof(EasyNetwork.EZNetworkListener).GetField(e.Name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    /// <summary>As the scene holds a script: each unset GameObject, Transform or component field a child object named as
+    /// the field (named by rename where given); GameObject fields (panels) start hidden unless panelsShown.</summary>
+    protected static void FillFields(MonoBehaviour s, bool panelsShown = false, Func<string, string> rename = null)
+    {
+        foreach (var f in s.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+        {
+            var t = f.FieldType == typeof(Transform) ? typeof(RectTransform) : f.FieldType;
+            if (f.GetValue(s) != null || (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))) continue;
+            var go = new GameObject(rename == null ? f.Name : rename(f.Name));
+            go.transform.SetParent(s.transform, false);
+            if (t == typeof(GameObject)) go.SetActive(panelsShown);
+            f.SetValue(s, t == typeof(GameObject) ? go : (object)go.AddComponent(t));
+        }
+    }
+
     /// <summary>A scene object holding a component, under an optional parent.</summary>
     protected static T Make<T>(string name, GameObject parent = null) where T : Component
     {

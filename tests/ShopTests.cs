@@ -38,8 +38,7 @@ public class ShopTests : SceneTest
 
     public override void Dispose()
     {
-        // EZN handed the network the handlers it had at Join (ClientControl's): take them back so Stop reaches no script.
-        foreach (var e in typeof(EZNetworkListener).GetEvents()) typeof(EZNetworkListener).GetField(e.Name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        ReleaseHandedOnHandlers();
         foreach (var p in new[] { other, own, server }) p?.Dispose();
         base.Dispose();
     }
@@ -65,13 +64,7 @@ public class ShopTests : SceneTest
         bool was = go.activeSelf;
         go.SetActive(false);
         var s = go.AddComponent<T>();
-        foreach (var f in typeof(T).GetFields())
-            if (f.GetValue(s) == null && typeof(Object).IsAssignableFrom(f.FieldType))
-            {
-                var c = new GameObject(f.Name == "talkUI" ? "TalkUI" : f.Name);
-                c.transform.SetParent(go.transform, false);
-                f.SetValue(s, f.FieldType == typeof(GameObject) ? c : (object)c.AddComponent(f.FieldType == typeof(Transform) ? typeof(RectTransform) : f.FieldType));
-            }
+        FillFields(s, true, n => n == "talkUI" ? "TalkUI" : n);
         go.SetActive(was);
         return s;
     }

@@ -63,15 +63,7 @@ public class SocialTests : SceneTest
     {
         gc.SetActive(false);
         var s = gc.AddComponent<T>();
-        foreach (var f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            var t = f.FieldType == typeof(Transform) ? typeof(RectTransform) : f.FieldType;
-            if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) continue;
-            var go = new GameObject(f.Name);
-            go.transform.SetParent(gc.transform, false);
-            if (t == typeof(GameObject)) go.SetActive(false);
-            f.SetValue(s, t == typeof(GameObject) ? go : (object)go.AddComponent(t));
-        }
+        FillFields(s);
         gc.SetActive(true);
         return s;
     }
