@@ -171,7 +171,6 @@ namespace UnityEngine
     public class Texture2D : Object
     {
         public int width, height;
-        public byte[] data;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         internal Texture2D() { }
     }
@@ -203,7 +202,7 @@ namespace UnityEngine
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 bytes = b;
                 text = System.Text.Encoding.UTF8.GetString(b);
-                texture = new Texture2D(b.Length > 0 ? 1 : 0, b.Length > 0 ? 1 : 0) { data = b };
+                texture = new Texture2D(b.Length > 0 ? 1 : 0, b.Length > 0 ? 1 : 0);
             }
             catch (Exception e) { error = e.Message; bytes = new byte[0]; text = ""; texture = new Texture2D(0, 0); }
         }

@@ -203,7 +203,6 @@ namespace UnityEngine
     public static class EngineLoop
     {
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-        internal static Thread thread = Thread.CurrentThread;
 
         /// <summary>Runs an action on the loop's thread at the start of the next frame (safe from any thread).</summary>
         public static void Post(Action action) { posted.Enqueue(action); }
@@ -216,7 +215,6 @@ namespace UnityEngine
 
         public static void Step(float deltaTime = 0.02f)
         {
-            thread = Thread.CurrentThread;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.BeginFrame();
