@@ -36,6 +36,7 @@ public class AttemptingMenuController : MonoBehaviour {
 
 	void OnNetworkStop ()
 	{
+		CancelInvoke ("SetGameScreenOn");
 		mainMenuWindow.gameObject.SetActive (true);
 		gameObject.SetActive (false);
 	}

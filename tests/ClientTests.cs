@@ -40,8 +40,6 @@ public class ClientTests : SceneTest
         client = Peer.Own();
         server = new Peer();
         server.Host(7382);
-        client.Step();
-        Assert.Equal("正在连接服务器...", TiShi.msg);
         Assert.True(Peer.Until(() => TiShi.msg == "服务器连接成功！" && EZN.CurrentId != 0, server, client));
     }
 

@@ -242,7 +242,7 @@ public class DemoTests : SceneTest
     }
 
     [Fact]
-    public void AttemptingReturnsToTheMenuOnFailureAndCancel()
+    public void AttemptingReturnsToTheMenuOnFailureAndCancelEvenJustAfterConnecting()
     {
         var c = ChatRoom("9111");
         c.Menu.JoinBT();
@@ -253,6 +253,12 @@ public class DemoTests : SceneTest
         c.Menu.HostBT();
         c.Attempt.CancelBT();
         Assert.True(Active(c.Menu) && !Active(c.Attempt));
+        c.Menu.HostBT();
+        Assert.True(Peer.Until(() => own.Events.Contains("Connected"), own));
+        EngineLoop.Advance(0.3f);
+        c.Attempt.CancelBT();
+        EngineLoop.Advance(2);
+        Assert.True(Active(c.Menu) && !Active(c.Game) && !Active(c.Custom));
     }
 
     [Theory]
@@ -382,5 +388,23 @@ public class DemoTests : SceneTest
         b.Ezn("Disconnect");
         Assert.True(Peer.Until(() => m.Env.players.childCount == 1 && d.Env.players.childCount == 0, own, b));
         Assert.Contains("bob Logged out...", m.Net.console.text);
+    }
+
+    [Fact]
+    public void HostLeavingClearsTheClientsWorldForGood()
+    {
+        var m = Enter("9124", out _);
+        m.Game.AddChickenBT();
+        Assert.True(Peer.Until(() => m.Env.npcs.childCount == 1, own));
+        dynamic d;
+        using var b = Second("MmoRoom", out d, "9124", "bob");
+        d.Login.JoinBT();
+        Assert.True(Peer.Until(() => d.Names(d.Env.npcs) == "NPC_0_1", own, b));
+        Input.PressKey(KeyCode.T);
+        Assert.True(Peer.Until(() => b.Received.Any(r => r.msg.ToString().Contains("NPC_0_1")), own, b));
+        EasyNetwork.EZN.Stop();
+        Assert.True(Peer.Until(() => d.Env.players.childCount + d.Env.npcs.childCount == 0, b));
+        Peer.Wait(0.3, b);
+        Assert.Equal(0, d.Env.players.childCount + d.Env.npcs.childCount);
     }
 }

@@ -101,6 +101,7 @@ public class GameScreenTests : SceneTest
         Assert.Contains("猪蹄子体质极弱", TiShi.msg);
 
         Answer("[刷新]{\"nicheng\":\"阿狸\",\"dengji\":\"4\",\"jingyan\":\"0\",\"jinbi\":\"9\",\"lingshi\":\"1\"}|" + YL("3 510 猪蹄子"), () => Cards(lm.yaolingBG).Length == 1);
+        EngineLoop.Step();
         Assert.Equal(new[] { "0/1600", "9", "妖灵：1/12" }, new[] { lm.jingyanUI.text, lm.jinbiUI.text, lm.yaolingSize.text });
 
         lm.gameObject.AddComponent<FB>().LoadTest2();

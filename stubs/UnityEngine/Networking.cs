@@ -1,6 +1,6 @@
 // Plain stand-in of the Unity engine: UnityEngine.Networking (UNET) as src/EasyNetwork calls it.
 // Messages go over TCP (loopback unless NetworkServer.address widens it), each framed as [int length][short msgType][bytes];
-// sockets are read on their own threads and every handler runs on the frame loop's thread (EngineLoop.Post), in arrival order.
+// sockets are read on their own threads and every handler runs on the frame loop's thread after Update (EngineLoop.Post), in arrival order.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,8 +62,7 @@ namespace UnityEngine.Networking
         // Reads until the other end leaves (Disconnect) or the stream fails (Error, then Disconnect).
         internal void Receive(Action left)
         {
-            var r = new BinaryReader(tcp.GetStream());
-            try { for (;;) { int n = r.ReadInt32(); short t = r.ReadInt16(); Post(t, r.ReadBytes(n)); } }
+            try { var r = new BinaryReader(tcp.GetStream()); for (;;) { int n = r.ReadInt32(); short t = r.ReadInt16(); Post(t, r.ReadBytes(n)); } }
             catch (EndOfStreamException) { }
             catch (Exception e) { var w = new NetworkWriter(); w.Write(e.Message); Post(MsgType.Error, w.ToArray()); }
             Post(MsgType.Disconnect, new byte[0], () => { left(); closed = true; });

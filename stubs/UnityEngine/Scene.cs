@@ -204,7 +204,7 @@ namespace UnityEngine
     {
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
 
-        /// <summary>Runs an action on the loop's thread at the start of the next frame (safe from any thread).</summary>
+        /// <summary>Runs an action on the loop's thread in the next frame, after Update, as the engine runs network handlers (safe from any thread).</summary>
         public static void Post(Action action) { posted.Enqueue(action); }
 
         static IEnumerable<MonoBehaviour> Live()
@@ -218,12 +218,12 @@ namespace UnityEngine
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Input.BeginFrame();
-            Action a;
-            while (posted.TryDequeue(out a))
-                try { a(); } catch (Exception e) { Debug.LogException(e); }
             foreach (var mb in Live()) if (!mb.started && mb.awoken && mb.isActiveAndEnabled) { mb.started = true; Scene.Call(mb, "Start"); }
             foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Scene.Call(mb, "FixedUpdate");
             foreach (var mb in Live()) if (mb.started && mb.isActiveAndEnabled) Scene.Call(mb, "Update");
+            Action a;
+            while (posted.TryDequeue(out a))
+                try { a(); } catch (Exception e) { Debug.LogException(e); }
             foreach (var go in Scene.objects.ToArray()) if (go.activeInHierarchy) foreach (var b in go.components.OfType<Behaviour>().ToArray()) if (b.enabled && !(b is MonoBehaviour)) b.Tick();
             foreach (var go in Scene.objects.ToArray()) foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray()) mb.RunInvokes();
             foreach (var mb in Live()) mb.RunCoroutines();
