@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public class PlayerMove : MonoBehaviour {
 
@@ -11,5 +12,26 @@ public class PlayerMove : MonoBehaviour {
     void Start()
     {
         hp = ClientControl.playerInfo.hp;
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        //怪物炮弹、巨龙陨石碰玩家
+        if (other.name == "PaoDan" || other.name == "LongYun")
+        {
+            int value1 = (other.name == "PaoDan" ? other.GetComponent<PaoDan>().gongji : other.GetComponent<LongYun>().gongji) - ClientControl.playerInfo.fangYu;
+            if (value1 <= 0)
+            {
+                value1 = 1;
+            }
+
+            hp -= value1;
+        }
+    }
+
+    public void BackGame()//胜利界面返回，领取通关奖励
+    {
+        GameGift.fbGift = "[获取金币]" + OnTimePlayer.zhanghao + "|" + int.Parse(ClientControl.fbmsg.jiangli) * 5;
+        SceneManager.LoadScene("Game");
     }
 }

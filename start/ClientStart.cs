@@ -32,7 +32,7 @@ namespace Start
             EngineLoop.Run();
         }
 
-        /// <summary>The first scene: the panels and their fields under Canvas (login shown, register and reset hidden), the tip line, and ScriptsControl.</summary>
+        /// <summary>The first scene: the panels and their fields under Canvas (login shown, register and reset hidden), the tip line, and ScriptsControl (kept across scenes, with GameGift).</summary>
         public static GameObject Build()
         {
             var canvas = new GameObject("Canvas");
@@ -43,6 +43,7 @@ namespace Start
             var scripts = new GameObject("ScriptsControl");
             scripts.SetActive(false);
             scripts.AddComponent<ClientControl>();
+            scripts.AddComponent<GameGift>();
             User user = scripts.AddComponent<User>();
             foreach (string[] panel in panels.Split(' ').Select(p => p.Split(':')))
             {

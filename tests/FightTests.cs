@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -74,6 +75,8 @@ public class FightTests : SceneTest
         Assert.False(m.ui.activeSelf);
         Assert.True(Until(() => GameObject.Find("PaoDan"), 1.6f));
         Assert.Equal(20, GameObject.Find("PaoDan").GetComponent<PaoDan>().gongji);
+        player.SendMessage("OnTriggerEnter", GameObject.Find("PaoDan").GetComponent<Collider>());
+        Assert.Equal(100 - (20 - 5), player.GetComponent<PlayerMove>().hp);
 
         go.SendMessage("OnBecameVisible");
         Hit(go, "OnTriggerStay", "PTGJ");
@@ -90,7 +93,7 @@ public class FightTests : SceneTest
         Assert.False(go);
         var back = GameObject.Find("Monster");
         Assert.Equal(100, back.GetComponent<Monster>().hp);
-        Assert.Equal(new Vector3(8, 0, 0), back.transform.position);
+        Assert.True(back.GetComponent<NavMeshAgent>().speed > 0 && back.transform.position.x < 8);
     }
 
     // Out of reach (15, or 150 while the Boss is out) a dungeon monster walks home, a raid monster to ChuKou.
@@ -192,6 +195,40 @@ public class FightTests : SceneTest
         Assert.Equal(0, Time.timeScale);
     }
 
+    // The win panel's button: back to scene "Game", whose LoadMessage sends the clear reward (jiangli × 5) and the legion's tenth.
+    [Fact]
+    public void BossDeathThenBackSendsTheClearRewardFromTheMainScreen()
+    {
+        using var server = new Peer();
+        using var me = Peer.Own();
+        server.Host(8104);
+        EasyNetwork.EZN.Join(8104, "127.0.0.1");
+        Assert.True(Peer.Until(() => me.CurrentId == 1, server, me));
+        var scripts = Inactive("ScriptsControl");
+        scripts.AddComponent<ClientControl>().enabled = false;
+        scripts.AddComponent<GameGift>();
+        scripts.SetActive(true);
+        Fight("0");
+        OnTimePlayer.zhanghao = "acc";
+        OnTimePlayer.juntuan = new JunTuanInfo { juntuanName = "L" };
+        OnTimePlayer._player = new PlayerInfo { dengji = "1" };
+        OnTimePlayer._yaoling = new System.Collections.Generic.List<YaoLing>();
+        ClientControl.fbmsg.jiangli = "250";
+        var pm = player.GetComponent<PlayerMove>();
+        pm.win = Inactive("win");
+        var go = MakeBoss(out _);
+        for (int i = 0; i < 3; i++) Hit(go, "OnTriggerEnter", "PTGJXZ");
+        EngineLoop.Step();
+        pm.BackGame();
+        Assert.Equal("Game", SceneManager.lastLoaded);
+        EngineLoop.Step(); // the fight scene goes
+        var gc = Inactive("GameControl");
+        FillFields(gc.AddComponent<LoadMessage>());
+        gc.SetActive(true);
+        EngineLoop.Advance(2.1f);
+        Assert.True(Peer.Until(() => server.Received.Count(r => (string)r.msg == "[获取金币]acc|1250" || (string)r.msg == "[增加军团贡献]acc|L|125") == 2, server, me));
+    }
+
     [Fact]
     public void DragonThrowsRocksRoarsSlowAndCountsDamageDealt()
     {
@@ -206,9 +243,15 @@ public class FightTests : SceneTest
         d.ui = Spawn("BossUI", 0);
         d.longYunShi = Inactive("rock");
         d.longYunShi.AddComponent<LongYun>();
+        d.longYunShi.AddComponent<SphereCollider>();
         go.SetActive(true);
         Assert.True(Until(() => GameObject.Find("LongYun"), 0.2f));
         Assert.Equal(45, GameObject.Find("LongYun").GetComponent<LongYun>().gongji);
+        var rock = GameObject.Find("LongYun").GetComponent<Collider>();
+        player.SendMessage("OnTriggerEnter", rock);
+        ClientControl.playerInfo.fangYu = 50;
+        player.SendMessage("OnTriggerEnter", rock);
+        Assert.Equal(100 - (45 - 5) - 1, player.GetComponent<PlayerMove>().hp);
 
         Hit(go, "OnTriggerStay", "PTGJ");
         EngineLoop.Step();

@@ -21,7 +21,6 @@ public class GameScreenTests : SceneTest
         OnTimePlayer.shouyi = "0";
         YLXJ.zhu = YLXJ.fu = null;
         YLXJ.canShowXJ = false;
-        GameGift.fbGift = string.Empty;
         OnTimePlayer.zhanghao = "tester";
         OnTimePlayer.yidenglu = false;
     }
@@ -41,7 +40,7 @@ public class GameScreenTests : SceneTest
         server = new Peer();
         me = Peer.Own();
         server.Host(port);
-        new GameObject("ScriptsControl").AddComponent<ClientControl>();
+        new GameObject("ScriptsControl").AddComponent<ClientControl>().gameObject.AddComponent<GameGift>();
         EZN.Join(port, ClientControl.serverIP);
         Assert.True(Peer.Until(() => EZN.CurrentId == 1, me, server));
     }

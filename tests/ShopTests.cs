@@ -26,13 +26,13 @@ public class ShopTests : SceneTest
         OnTimePlayer.chenghao = null;
         OnTimePlayer.juntuan = null;
         OnTimePlayer.yidenglu = false;
-        GameGift.fbGift = string.Empty;
         Talk.showTSUI = false;
         var s = new GameObject("ScriptsControl");
         s.SetActive(false);
         cc = s.AddComponent<ClientControl>();
         cc.enabled = false;
         s.AddComponent<User>().enabled = false;
+        s.AddComponent<GameGift>();
         s.SetActive(true);
     }
 
@@ -117,16 +117,9 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
-    public void FightGiftSentTwoSecondsAfterScreenOpens()
+    public void CreatureRewardAskedForAndGoldRewardTipped()
     {
         Online(6103);
-        OnTimePlayer.juntuan = new JunTuanInfo { juntuanName = "L" };
-        GameGift.fbGift = "[获取金币]acc|50";
-        On<LoadMessage>("GameControl");
-        EngineLoop.Advance(1.9f);
-        Assert.DoesNotContain(server.Received, r => ((string)r.msg).StartsWith("[获取金币]"));
-        Sends("[增加军团贡献]acc|L|5", "[获取金币]acc|50");
-        Assert.Equal("", GameGift.fbGift);
         cc.GetYL("玉兔", 2);
         Assert.True(Peer.Until(() => server.Received.Count(r => (string)r.msg == "[获取妖灵]acc|玉兔") == 2, server, own));
         Answer("[获得金币]50|" + P, () => TiShi.msg == "恭喜获得金币 x 50");

@@ -143,8 +143,9 @@ namespace UnityEngine
             string[] parts = assignment.Split('=');
             string[] target = parts[0].Split('.');
             Component c = root.transform.Walk().Select(t => t.gameObject.components.FirstOrDefault(x => x.GetType().Name == target[0])).First(x => x != null);
-            Transform to = parts[1] == "." ? root.transform : root.transform.Find(parts[1]);
             var f = c.GetType().GetField(target[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (f.FieldType.IsPrimitive) { f.SetValue(c, Convert.ChangeType(parts[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture)); return; }
+            Transform to = parts[1] == "." ? root.transform : root.transform.Find(parts[1]);
             f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)to.gameObject : f.FieldType == typeof(Transform) ? to : to.gameObject.GetComponent(f.FieldType));
         }
 
