@@ -107,15 +107,8 @@ public class ClientTests : SceneTest
         Assert.True(user.zhuce == null && scripts != null);
         Assert.Equal(kept, PlayerPrefs.GetString("user"));
         Assert.Equal(save ? "pw" : "", PlayerPrefs.GetString("psd"));
-        string errors = "";
-        System.Action<string> log = l => errors += l.StartsWith("Exception") ? l : "";
-        Debug.logged += log;
-        var gc = new GameObject("GameControl");
-        gc.SetActive(false);
-        FillFields(gc.AddComponent<LoadMessage>());
-        gc.SetActive(true);
+        On<LoadMessage>("GameControl");
         EngineLoop.Advance(2.1f);
-        Debug.logged -= log;
         Assert.Equal("", errors);
     }
 

@@ -10,11 +10,7 @@ public class FightTests : SceneTest
 {
     GameObject player;
     MonsterControl mc;
-    string errors = "";
-
-    public FightTests() { Debug.logged += Log; }
-    void Log(string line) { if (line.StartsWith("Exception")) errors += line; }
-    public override void Dispose() { Debug.logged -= Log; base.Dispose(); Assert.Equal("", errors); }
+    public override void Dispose() { base.Dispose(); Assert.Equal("", errors); }
 
     // What a fight scene holds: Player, GameUI, ChuKou, Other and the main camera.
     void Fight(string gameType, int gongJi = 50, int monsterHp = 100)
@@ -222,9 +218,7 @@ public class FightTests : SceneTest
         pm.BackGame();
         Assert.Equal("Game", SceneManager.lastLoaded);
         EngineLoop.Step(); // the fight scene goes
-        var gc = Inactive("GameControl");
-        FillFields(gc.AddComponent<LoadMessage>());
-        gc.SetActive(true);
+        On<LoadMessage>("GameControl");
         EngineLoop.Advance(2.1f);
         Assert.True(Peer.Until(() => server.Received.Count(r => (string)r.msg == "[获取金币]acc|1250" || (string)r.msg == "[增加军团贡献]acc|L|125") == 2, server, me));
     }

@@ -8,8 +8,13 @@ using Xunit;
 /// <summary>Test helper: starts each test on an empty scene, and builds objects as a scene would hold them.</summary>
 public abstract class SceneTest : IDisposable
 {
+    /// <summary>Exceptions the engine logged during the test.</summary>
+    protected string errors = "";
+    void Log(string line) { if (line.StartsWith("Exception")) errors += line; }
+
     protected SceneTest()
     {
+        Debug.logged += Log;
         EngineLoop.Reset();
         PlayerPrefs.path = Path.GetTempFileName();
         TiShi.msg = string.Empty;
@@ -17,6 +22,7 @@ public abstract class SceneTest : IDisposable
 
     public virtual void Dispose()
     {
+        Debug.logged -= Log;
         EngineLoop.Reset();
         File.Delete(PlayerPrefs.path);
     }
@@ -41,6 +47,18 @@ public abstract class SceneTest : IDisposable
             if (t == typeof(GameObject)) go.SetActive(panelsShown);
             f.SetValue(s, t == typeof(GameObject) ? go : (object)go.AddComponent(t));
         }
+    }
+
+    /// <summary>The scene's object for a script (found by name, or made): each unset UI field gets its own child, as in FillFields.</summary>
+    protected static T On<T>(string name, bool panelsShown = false, Func<string, string> rename = null) where T : MonoBehaviour
+    {
+        var go = GameObject.Find(name) ?? new GameObject(name);
+        bool was = go.activeSelf;
+        go.SetActive(false);
+        var s = go.AddComponent<T>();
+        FillFields(s, panelsShown, rename);
+        go.SetActive(was);
+        return s;
     }
 
     /// <summary>A scene object holding a component, under an optional parent.</summary>

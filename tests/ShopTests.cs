@@ -57,17 +57,8 @@ public class ShopTests : SceneTest
     void Answer(string line, Func<bool> done) { server.Send(line, EZN.CurrentId); Assert.True(Peer.Until(done, server, own)); }
     void Sends(params string[] lines) => Assert.True(Peer.Until(() => lines.All(l => server.Received.Any(r => (string)r.msg == l)), server, own));
 
-    // The scene's object for a script: each unset UI field gets its own child, named as the field.
-    static T On<T>(string name) where T : MonoBehaviour
-    {
-        var go = GameObject.Find(name) ?? new GameObject(name);
-        bool was = go.activeSelf;
-        go.SetActive(false);
-        var s = go.AddComponent<T>();
-        FillFields(s, true, n => n == "talkUI" ? "TalkUI" : n);
-        go.SetActive(was);
-        return s;
-    }
+    // The scene's object for a script: each unset UI field gets its own child, named as the field (panels shown).
+    static T On<T>(string name) where T : MonoBehaviour => On<T>(name, true, n => n == "talkUI" ? "TalkUI" : n);
 
     void Recv(string line) { typeof(ClientControl).GetMethod("MessageReceived", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cc, new object[] { line, 0 }); }
 
