@@ -74,5 +74,6 @@ public class Att_YouMingJuFeng : MonoBehaviour {
 
     public void TouchUp() {
         Destroy(look);
+        _cdTime = CD;
     }
 }

@@ -119,6 +119,7 @@ public class Boss : MonoBehaviour
             // death.
             StopAllCoroutines();
             hp = 0;
+            die = true;
             if (ui != null)
             {
                 ui.transform.GetChild(1).GetComponent<Slider>().value = hp;
@@ -265,10 +266,10 @@ public class Boss : MonoBehaviour
                 value1 = 1;
             }
 
-            // This hit deals double damage but the popup shows the undoubled value1.
+            // This hit deals double damage, and the popup shows it.
             hp -= value1 * 2;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation((value1 * 2).ToString());
         }
 
         //Boss技能碰玩家

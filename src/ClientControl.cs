@@ -146,13 +146,13 @@ public class ClientControl : MonoBehaviour {
         print("Received " + obj + " from " + connId + ".");
         if (obj == null)
             return;
-        if (obj.ToString().Contains("[登录失败]")) {
+        if (obj.ToString().StartsWith("[登录失败]")) {
             TiShi.msg = obj.ToString().Replace("[登录失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[注册失败]")) {
+        if (obj.ToString().StartsWith("[注册失败]")) {
             TiShi.msg = obj.ToString().Replace("[注册失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[登录成功]")) {
+        if (obj.ToString().StartsWith("[登录成功]")) {
             string[] s = obj.ToString().Replace("[登录成功]", string.Empty).Split('|');
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[0]);
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[1]);
@@ -168,10 +168,10 @@ public class ClientControl : MonoBehaviour {
                 }
             }
         }
-        if (obj.ToString().Contains("[注册成功]")) {
+        if (obj.ToString().StartsWith("[注册成功]")) {
             TiShi.msg = obj.ToString().Replace("[注册成功]", string.Empty);
         }
-        if (obj.ToString().Contains("[妖灵增加成功]")) {
+        if (obj.ToString().StartsWith("[妖灵增加成功]")) {
             string[] s = obj.ToString().Replace("[妖灵增加成功]", string.Empty).Split('|');
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[0]);
             if (GameObject.Find("GameControl")) {
@@ -179,10 +179,10 @@ public class ClientControl : MonoBehaviour {
             }
             TiShi.msg = "获得 " + s[1];
         }
-        if (obj.ToString().Contains("[妖灵增加失败]")) {
+        if (obj.ToString().StartsWith("[妖灵增加失败]")) {
             TiShi.msg = obj.ToString().Replace("[妖灵增加失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[献祭成功]")) {
+        if (obj.ToString().StartsWith("[献祭成功]")) {
             string[] s = obj.ToString().Replace("[献祭成功]", string.Empty).Split('|');
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[1]);
             TiShi.msg = s[0];
@@ -193,28 +193,28 @@ public class ClientControl : MonoBehaviour {
                 GameObject.Find("GameControl").GetComponent<YLXJ>().fuUI.gameObject.SetActive(false);
             }
         }
-        if (obj.ToString().Contains("[Talk]")) {
-            string[] s = obj.ToString().Replace("[Talk]", string.Empty).Split('|');
+        if (obj.ToString().StartsWith("[Talk]")) {
+            string[] s = obj.ToString().Replace("[Talk]", string.Empty).Split(new[] { '|' }, 2);
             if (GetComponent<User>().zhuce == null) {
                 Talk.SetMsg(s[0], s[1]);
             }
         }
-        if (obj.ToString().Contains("[获取妖灵商店]")) {
+        if (obj.ToString().StartsWith("[获取妖灵商店]")) {
             if (GameObject.Find("GameControl")) {
                 GameObject.Find("GameControl").GetComponent<LoadMessage>().LoadYLShop(obj.ToString().Replace("[获取妖灵商店]", string.Empty));
             }
         }
-        if (obj.ToString().Contains("[获得金币]")) {
+        if (obj.ToString().StartsWith("[获得金币]")) {
             string[] s = obj.ToString().Replace("[获得金币]", string.Empty).Split('|');
             TiShi.msg = "恭喜获得金币 x " + s[0];
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[1]);
         }
-        if (obj.ToString().Contains("[获得钻石]")) {
+        if (obj.ToString().StartsWith("[获得钻石]")) {
             string[] s = obj.ToString().Replace("[获得钻石]", string.Empty).Split('|');
             TiShi.msg = "恭喜获得钻石 x " + s[0];
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[1]);
         }
-        if (obj.ToString().Contains("[购买妖灵成功]")) {
+        if (obj.ToString().StartsWith("[购买妖灵成功]")) {
             string[] s = obj.ToString().Replace("[购买妖灵成功]", string.Empty).Split('|');
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[0]);
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[1]);
@@ -223,7 +223,7 @@ public class ClientControl : MonoBehaviour {
             }
             TiShi.msg = "成功购买 " + s[2] + "！";
         }
-        if (obj.ToString().Contains("[猪蹄子获取成功]")) {
+        if (obj.ToString().StartsWith("[猪蹄子获取成功]")) {
             string[] s = obj.ToString().Replace("[猪蹄子获取成功]", string.Empty).Split('|');
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[0]);
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[1]);
@@ -232,7 +232,7 @@ public class ClientControl : MonoBehaviour {
             }
             TiShi.msg = "恭喜获得 " + s[2] + "(" + s[3] + ")！";
         }
-        if (obj.ToString().Contains("[取回妖灵成功]")) {
+        if (obj.ToString().StartsWith("[取回妖灵成功]")) {
             string[] s = obj.ToString().Replace("[取回妖灵成功]", string.Empty).Split('|');
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[0]);
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[1]);
@@ -241,21 +241,21 @@ public class ClientControl : MonoBehaviour {
             }
             TiShi.msg = "成功取回 " + s[2] + "！";
         }
-        if (obj.ToString().Contains("[购买妖灵失败]")) {
+        if (obj.ToString().StartsWith("[购买妖灵失败]")) {
             TiShi.msg = obj.ToString().Replace("[购买妖灵失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[恭喜通关]")) {
+        if (obj.ToString().StartsWith("[恭喜通关]")) {
             if (GetComponent<User>().zhuce == null) {
                 TiShi.msg = obj.ToString().Replace("[恭喜通关]", string.Empty);
             }
         }
-        if (obj.ToString().Contains("[签到失败]")) {
+        if (obj.ToString().StartsWith("[签到失败]")) {
             TiShi.msg = obj.ToString().Replace("[签到失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[兑换失败]")) {
+        if (obj.ToString().StartsWith("[兑换失败]")) {
             TiShi.msg = obj.ToString().Replace("[兑换失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[兑换成功]")) {
+        if (obj.ToString().StartsWith("[兑换成功]")) {
             string[] s = obj.ToString().Replace("[兑换成功]", string.Empty).Split('|');
             if(obj.ToString().Contains("[获取猪蹄子]")) {
                 SendMsg(s[0] + OnTimePlayer.zhanghao + "|" + s[1] + "|" + s[2]);
@@ -263,97 +263,97 @@ public class ClientControl : MonoBehaviour {
                 SendMsg(s[0] + OnTimePlayer.zhanghao + "|" + s[1]);
             }
         }
-        if (obj.ToString().Contains("[排行榜]")) {
+        if (obj.ToString().StartsWith("[排行榜]")) {
             paihang = JsonMapper.ToObject<Dictionary<string, List<FBPH>>>(obj.ToString().Replace("[排行榜]", string.Empty));
             GameObject.Find("GameControl").GetComponent<PHBControl>().LoadUI();
         }
 
-        if (obj.ToString().Contains("[拍卖信息]")) {
+        if (obj.ToString().StartsWith("[拍卖信息]")) {
             if (JYHControl.pmMsg == null) {
                 JYHControl.pmMsg = new List<PMHInfo>();
             }
             StartCoroutine(LoadPMH(obj.ToString().Replace("[拍卖信息]", string.Empty)));
         }
 
-        if (obj.ToString().Contains("[寄售成功]")) {
+        if (obj.ToString().StartsWith("[寄售成功]")) {
             TiShi.msg = obj.ToString().Replace("[寄售成功]", string.Empty);
         }
-        if (obj.ToString().Contains("[寄售失败]")) {
+        if (obj.ToString().StartsWith("[寄售失败]")) {
             TiShi.msg = obj.ToString().Replace("[寄售失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[刷新]")) {
+        if (obj.ToString().StartsWith("[刷新]")) {
             string[] s = obj.ToString().Replace("[刷新]", string.Empty).Split('|');
             OnTimePlayer._player = JsonMapper.ToObject<PlayerInfo>(s[0]);
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(s[1]);
             GameObject.Find("GameControl").GetComponent<LoadMessage>().LoadYL();
         }
-        if (obj.ToString().Contains("[刷新妖灵]")) {
+        if (obj.ToString().StartsWith("[刷新妖灵]")) {
             OnTimePlayer._yaoling = JsonMapper.ToObject<List<YaoLing>>(obj.ToString().Replace("[刷新妖灵]", string.Empty));
             GameObject.Find("GameControl").GetComponent<LoadMessage>().LoadYL();
         }
-        if (obj.ToString().Contains("[收益]")) {
+        if (obj.ToString().StartsWith("[收益]")) {
             OnTimePlayer.shouyi = string.Empty;
             OnTimePlayer.shouyi = obj.ToString().Replace("[收益]", string.Empty);
         }
-        if (obj.ToString().Contains("[创建军团成功]")) {
+        if (obj.ToString().StartsWith("[创建军团成功]")) {
             OnTimePlayer._player.jinbi = obj.ToString().Replace("[创建军团成功]", string.Empty);
             GameObject.Find("GameControl").GetComponent<JunTuanControl>().juntuanUINull.SetActive(false);
             TiShi.msg = "创建军团成功！";
         }
-        if (obj.ToString().Contains("[创建军团失败]")) {
+        if (obj.ToString().StartsWith("[创建军团失败]")) {
             TiShi.msg = obj.ToString().Replace("[创建军团失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[自身军团]")) {
+        if (obj.ToString().StartsWith("[自身军团]")) {
             OnTimePlayer.juntuan = JsonMapper.ToObject<JunTuanInfo>(obj.ToString().Replace("[自身军团]", string.Empty));
             GameObject.Find("GameControl").GetComponent<JunTuanControl>().LoadUI();
         }
-        if (obj.ToString().Contains("[无军团]")) {
+        if (obj.ToString().StartsWith("[无军团]")) {
             GameObject.Find("GameControl").GetComponent<JunTuanControl>().juntuanUINull.SetActive(true);
         }
 
-        if (obj.ToString().Contains("[申请加入军团提示]")) {
+        if (obj.ToString().StartsWith("[申请加入军团提示]")) {
             TiShi.msg = obj.ToString().Replace("[申请加入军团提示]", string.Empty);
         }
-        if (obj.ToString().Contains("[申请加入军团成功]")) {
+        if (obj.ToString().StartsWith("[申请加入军团成功]")) {
             TiShi.msg = obj.ToString().Replace("[申请加入军团成功]", string.Empty);
             GameObject.Find("GameControl").GetComponent<JunTuanControl>().jiarumingcheng.text = string.Empty;
         }
-        if (obj.ToString().Contains("[通过军团成功]")) {
+        if (obj.ToString().StartsWith("[通过军团成功]")) {
             TiShi.msg = obj.ToString().Replace("[通过军团成功]", string.Empty);
         }
-        if (obj.ToString().Contains("[通过军团失败]")) {
+        if (obj.ToString().StartsWith("[通过军团失败]")) {
             TiShi.msg = obj.ToString().Replace("[通过军团失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[任命成功]")) {
+        if (obj.ToString().StartsWith("[任命成功]")) {
             TiShi.msg = obj.ToString().Replace("[任命成功]", string.Empty);
         }
-        if (obj.ToString().Contains("[任命失败]")) {
+        if (obj.ToString().StartsWith("[任命失败]")) {
             TiShi.msg = obj.ToString().Replace("[任命失败]", string.Empty);
         }
-        if (obj.ToString().Contains("[操作成功]")) {
+        if (obj.ToString().StartsWith("[操作成功]")) {
             TiShi.msg = obj.ToString().Replace("[操作成功]", string.Empty);
         }
-        if (obj.ToString().Contains("[操作提示]")) {
+        if (obj.ToString().StartsWith("[操作提示]")) {
             TiShi.msg = obj.ToString().Replace("[操作提示]", string.Empty);
         }
 
-        if (obj.ToString().Contains("[超密已绑]")) {
+        if (obj.ToString().StartsWith("[超密已绑]")) {
             TiShi.msg = obj.ToString().Replace("[超密已绑]", string.Empty);
         }
-        if (obj.ToString().Contains("[超密未绑]")) {
+        if (obj.ToString().StartsWith("[超密未绑]")) {
             GameObject.Find("GameControl").GetComponent<ZHANControl>().zhanUI.SetActive(true);
         }
-        if (obj.ToString().Contains("[绑定成功]")) {
+        if (obj.ToString().StartsWith("[绑定成功]")) {
             TiShi.msg = obj.ToString().Replace("[绑定成功]", string.Empty);
         }
 
 
-        if (obj.ToString().Contains("[称号授予]")) {
+        if (obj.ToString().StartsWith("[称号授予]")) {
             TiShi.msg = "欢迎回来，尊敬的 " + obj.ToString().Replace("[称号授予]", string.Empty) + "！";
             OnTimePlayer.chenghao = obj.ToString().Replace("[称号授予]", string.Empty);
         }
 
-        if (obj.ToString().Contains("[邮件列表]")) {
+        if (obj.ToString().StartsWith("[邮件列表]")) {
             YouJianControl.infos = JsonMapper.ToObject<List<YouJianInfo>>(obj.ToString().Replace("[邮件列表]", string.Empty));
             GameObject.Find("GameControl").GetComponent<YouJianControl>().OpenUI();
         }
@@ -366,6 +366,7 @@ public class ClientControl : MonoBehaviour {
         WWW www = new WWW(pmUrl);
         yield return www;
         JYHControl.pmMsg = JsonMapper.ToObject<List<PMHInfo>>(www.text);
+        www.Dispose();
         GameObject.Find("GameControl").GetComponent<JYHControl>().LoadJYH();
     }
 

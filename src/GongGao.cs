@@ -28,6 +28,9 @@ public class GongGao : MonoBehaviour {
         yield return new WaitForSeconds(0.5f);
         WWW www = new WWW("http://" + ClientControl.serverIP + ":8080/notice/GFXM.jpg");
         yield return www;
-        msg.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+        if (www.error == null) {
+            msg.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+        }
+        www.Dispose();
     }
 }

@@ -29,7 +29,7 @@ public class JishowControl : MonoBehaviour {
             return;
         }
 
-        if (int.Parse(price.text) <= 0) {
+        if (!int.TryParse(price.text, out int jiage) || jiage <= 0) {
             TiShi.msg = "价格有误！";
             return;
         }

@@ -114,10 +114,10 @@ public class JuLong : MonoBehaviour
                 value1 = 1;
             }
 
-            // Doubled damage applies here too, while the popup shows the undoubled value.
+            // Doubled damage applies here too, and the popup shows it.
             hp -= value1 * 2;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation((value1 * 2).ToString());
         }
 
 

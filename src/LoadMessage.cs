@@ -203,7 +203,10 @@ public class LoadMessage : MonoBehaviour {
 
         yield return loadTxt;
 
-        GameObject.Find("GameControl").GetComponent<LoadMessage>().LoadFUList(loadTxt.text);
+        if (loadTxt.error == null)
+        {
+            GameObject.Find("GameControl").GetComponent<LoadMessage>().LoadFUList(loadTxt.text);
+        }
     }
 
     public void GetYLShop()

@@ -47,7 +47,6 @@ public class Monster : MonoBehaviour {
         {
             nav.speed = 0.125f*GetComponent<GamePlayerInfo>().yiSu;
         }
-        isJF = false;
         if (hp <= 0)
         {
             if (GetComponent<NavMeshAgent>())
@@ -169,6 +168,7 @@ public class Monster : MonoBehaviour {
                 
             }
         }
+        isJF = false;
     }
 
     private void OnBecameVisible()
@@ -473,7 +473,7 @@ public class Monster : MonoBehaviour {
             }
             hp = hp - jf*2;
             
-            ui.GetComponent<MonsterUIText>().HPAnimation(jf.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation((jf*2).ToString());
             if (hp <= 0)
             {
                 if (GameObject.Find("Boss"))

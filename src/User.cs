@@ -36,7 +36,7 @@ public class User : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        if (ggTxt.gameObject != null)
+        if (ggTxt != null)
         {
             StartCoroutine(LoadGG());
         }

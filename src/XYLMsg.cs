@@ -14,7 +14,7 @@ public class XYLMsg : MonoBehaviour
 
     public void OnMouseDown()
     {
-        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+        if (!UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
         {
             int r = Random.RandomRange(0, 3);
             if (r == 0) TiShi.msg = "我等你很久了!";

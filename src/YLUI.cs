@@ -40,9 +40,9 @@ public class YLUI : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Child 1 is the pick button, child 2 the reason label; while picking is closed both stay
-        // hidden.
-        if (YLXJ.canShowXJ) {
+        // Child 1 is the pick button, child 2 the reason label; while picking is closed, and on a
+        // card with no creature, both stay hidden.
+        if (YLXJ.canShowXJ && yaoling != null) {
             if (YLXJ.zhu == null)
             {
                 transform.GetChild(1).gameObject.SetActive(true);

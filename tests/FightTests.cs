@@ -290,6 +290,41 @@ public class FightTests : SceneTest
     }
 
     [Fact]
+    public void YouMingJuFengReleaseEndsTheWhirlwindAndLocksTheStickWhileCooling()
+    {
+        Fight("0");
+        var s = player.AddComponent<Att_YouMingJuFeng>();
+        s.CD = 5;
+        s._joyStick = Make<ETCJoystick>("stick");
+        s.model = Inactive("model");
+        s._cdTimeTxt = Make<Text>("cd");
+        EngineLoop.Step();
+        s.TouchDown();
+        Assert.NotNull(GameObject.Find("JuFeng"));
+        s.TouchUp();
+        EngineLoop.Step();
+        Assert.Null(GameObject.Find("JuFeng"));
+        Assert.False(s._joyStick.activated);
+        Assert.Equal("5.0", s._cdTimeTxt.text);
+        Assert.True(Until(() => s._joyStick.activated, 5.1f));
+    }
+
+    // The whirlwind holds a monster (its agent off) while it stays inside; out of it, the monster moves again.
+    [Fact]
+    public void WhirlwindHoldsAMonsterWhileItStaysInside()
+    {
+        Fight("0");
+        var go = Spawn("Monster", 8);
+        var jf = Make<SphereCollider>("JuFeng");
+        go.SendMessage("OnTriggerStay", jf);
+        EngineLoop.Step();
+        Assert.False(go.GetComponent<Monster>().nav.enabled);
+        go.SendMessage("OnTriggerExit", jf);
+        EngineLoop.Step();
+        Assert.True(go.GetComponent<Monster>().nav.enabled);
+    }
+
+    [Fact]
     public void BiHaiQingTianShowsItsTextAndSwapsToLifeStealForCDMinusDuration()
     {
         Fight("0");

@@ -182,8 +182,9 @@ public class ShopTests : SceneTest
         var pi = Activator.CreateInstance(b.Type("PlayerInfo"));
         pi.GetType().GetField("nicheng").SetValue(pi, "b");
         b.Type("OnTimePlayer").GetField("_player").SetValue(null, pi);
-        b.Type("ClientControl").GetMethod("TalkSend").Invoke(Activator.CreateInstance(b.Type("ClientControl"), true), new object[] { "你好\n" });
-        Assert.True(Peer.Until(() => t.msg.text == "[b]：<color=#2F4F4F>你好</color>", server, b, own));
+        b.Type("ClientControl").GetMethod("TalkSend").Invoke(Activator.CreateInstance(b.Type("ClientControl"), true), new object[] { "你好[称号授予]\n" });
+        Assert.True(Peer.Until(() => t.msg.text == "[b]：<color=#2F4F4F>你好[称号授予]</color>", server, b, own));
+        Assert.Equal("侠", OnTimePlayer.chenghao); // a tag inside chat text is only text
         Assert.True(t.tsUI.activeSelf);
         t.ChangeUIState();
         EngineLoop.Step();
@@ -223,11 +224,22 @@ public class ShopTests : SceneTest
         Assert.Equal("武林盟主", OnTimePlayer.chenghao);
     }
 
-    // Port 8080 is fixed by the code: whatever holds it here, it has no image for "none".
+    // Port 8080 is fixed by the code: the test serves the notice's image there, and no intro for "none".
     [Fact]
     public void NoticeLoadsAndIntroWithoutImageTips()
     {
         own = Peer.Own();
+        using var http = new System.Net.HttpListener();
+        http.Prefixes.Add("http://127.0.0.1:8080/");
+        http.Start();
+        void Serve() => http.GetContextAsync().ContinueWith(c =>
+        {
+            var r = c.Result.Response;
+            if (c.Result.Request.Url.AbsolutePath == "/notice/GFXM.jpg") r.OutputStream.Write(new byte[] { 1 }, 0, 1); else r.StatusCode = 404;
+            r.Close();
+            Serve();
+        });
+        Serve();
         var gg = On<GongGao>("GameControl");
         gg.ggObj.SetActive(false);
         gg.ChangeGG();

@@ -44,6 +44,7 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
         public static Touch GetTouch(int index) { return touches[index]; }
+        public static int touchCount { get { return touches.Count; } }
     }
 
     /// <summary>Kept between runs in a plain file, one "key=value" a line (PlayerPrefs.path, default PlayerPrefs.txt in the working folder).</summary>
@@ -209,6 +210,7 @@ namespace UnityEngine
         }
 
         internal override bool Done() { return isDone; }
+        public void Dispose() { }
     }
 
     public struct Ray
