@@ -98,6 +98,17 @@ public class NetworkTests : SceneTest
     }
 
     [Fact]
+    public void AMessageSentAtConnectedIsTheSendersBeforeItKnowsItsId()
+    {
+        EZN.Host(3107);
+        a.Join(3107);
+        Assert.True(Peer.Until(() => a.Events.Contains("Connected"), a)); // the host has not yet stepped: a's id is still 0
+        a.Send("early", 1u);
+        Assert.True(Peer.Until(() => host.Received.Count == 1, host, a));
+        Assert.Equal(new[] { "1 early" }, Got(host));
+    }
+
+    [Fact]
     public void SendsGoingNowhereAreDropped()
     {
         EZN.Send(100, 1u); // not connected yet

@@ -163,7 +163,7 @@ namespace EasyNetwork
             int connectionId = netMsg.conn.connectionId;
 
             EZNetworkMessage netMsgReceived = netMsg.ReadMessage<EZNetworkMessage>();
-            connectionId = (int)netMsgReceived.connectionId;
+            connectionId = EZNetwork.IsServer ? connectionId : (int)netMsgReceived.connectionId;
             EZConnection connection = EZNetwork.RetrieveConnection(connectionId);
 
             if (connection == null)
