@@ -56,8 +56,8 @@ public class HeroCustomizeController : MonoBehaviour
 
     void OnEnable()
     {
-        // This polls every 0.2 s because the connection may not exist yet when the panel opens.
-        // OnConnected also runs it at once.
+        // This polls every 0.2 s because the connection, or a client's id from the server, may not
+        // exist yet when the panel opens. OnConnected also runs it at once.
         InvokeRepeating("InitializePlayer", .2f, .2f);
 
         // Camera 1 is used while customizing. ContinueBT switches back to camera 0.
@@ -79,7 +79,7 @@ public class HeroCustomizeController : MonoBehaviour
     
     void InitializePlayer()
     {
-        if (EasyNetwork.EZN.Connected)
+        if (EasyNetwork.EZN.Connected && (EasyNetwork.EZN.IsServer || EasyNetwork.EZN.CurrentId != 0))
         {
             // An empty username is sent as "NA".
             EasyNetwork.EZN.SetCurrentProperty("Username", LoginController.Username == string.Empty ? "NA" : LoginController.Username);

@@ -109,6 +109,18 @@ public class NetworkTests : SceneTest
     }
 
     [Fact]
+    public void AHandlerAddedAfterHostingHearsTheEvents()
+    {
+        var joined = new List<int>();
+        EZN.Host(3108);
+        EZN.OnUserJoined += joined.Add;
+        a.Join(3108);
+        Peer.Until(() => joined.Count > 0, host, a);
+        EZN.OnUserJoined -= joined.Add;
+        Assert.Equal(new[] { 1 }, joined);
+    }
+
+    [Fact]
     public void SendsGoingNowhereAreDropped()
     {
         EZN.Send(100, 1u); // not connected yet

@@ -27,7 +27,7 @@ public abstract class SceneTest : IDisposable
         File.Delete(PlayerPrefs.path);
     }
 
-    /// <summary>EZN handed its listener the handlers it had at Join (ClientControl's): take them back so Stop reaches no script.</summary>
+    /// <summary>EZN's listener passes its events on to EZN's handlers (ClientControl's): take them back so Stop reaches no script.</summary>
     protected static void ReleaseHandedOnHandlers()
     {
         foreach (var e in typeof(EasyNetwork.EZNetworkListener).GetEvents())

@@ -30,7 +30,7 @@ public class SocialTests : SceneTest
     {
         own?.Dispose();
         server?.Dispose();
-        EZN.OnMessageReceived -= Deliver; // after Stop: EZN forwards the handlers it had at Join
+        EZN.OnMessageReceived -= Deliver;
         base.Dispose();
     }
 

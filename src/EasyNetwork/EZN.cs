@@ -83,37 +83,52 @@ namespace EasyNetwork {
         /// </summary>
         private static void RegisterEvents() {
             if (!EventsAreRegistered) {
-                EZNetworkListener.OnAttemptToConnect += OnAttemptToConnect;
-                EZNetworkListener.OnConnected += OnConnected;
-                EZNetworkListener.OnDisconnected += OnDisconnected;
-                EZNetworkListener.OnError += OnError;
-                EZNetworkListener.OnFailedToConnect += OnFailedToConnect;
-                EZNetworkListener.OnMessageReceived += OnMessageReceived;
-                EZNetworkListener.OnNetworkStop += OnNetworkStop;
-                EZNetworkListener.OnPropertyChange += OnPropertyChange;
-                EZNetworkListener.OnServerPropertyChange += OnServerPropertyChange;
-                EZNetworkListener.OnUserJoined += OnUserJoined;
-                EZNetworkListener.OnUserLeft += OnUserLeft;
+                EZNetworkListener.OnAttemptToConnect += ForwardAttemptToConnect;
+                EZNetworkListener.OnConnected += ForwardConnected;
+                EZNetworkListener.OnDisconnected += ForwardDisconnected;
+                EZNetworkListener.OnError += ForwardError;
+                EZNetworkListener.OnFailedToConnect += ForwardFailedToConnect;
+                EZNetworkListener.OnMessageReceived += ForwardMessageReceived;
+                EZNetworkListener.OnNetworkStop += ForwardNetworkStop;
+                EZNetworkListener.OnPropertyChange += ForwardPropertyChange;
+                EZNetworkListener.OnServerPropertyChange += ForwardServerPropertyChange;
+                EZNetworkListener.OnUserJoined += ForwardUserJoined;
+                EZNetworkListener.OnUserLeft += ForwardUserLeft;
                 EventsAreRegistered = true;
             }
         }
 
         private static void UnRegisterEvents() {
             if (EventsAreRegistered) {
-                EZNetworkListener.OnAttemptToConnect -= OnAttemptToConnect;
-                EZNetworkListener.OnConnected -= OnConnected;
-                EZNetworkListener.OnDisconnected -= OnDisconnected;
-                EZNetworkListener.OnError -= OnError;
-                EZNetworkListener.OnFailedToConnect -= OnFailedToConnect;
-                EZNetworkListener.OnMessageReceived -= OnMessageReceived;
-                EZNetworkListener.OnNetworkStop -= OnNetworkStop;
-                EZNetworkListener.OnPropertyChange -= OnPropertyChange;
-                EZNetworkListener.OnServerPropertyChange -= OnServerPropertyChange;
-                EZNetworkListener.OnUserJoined -= OnUserJoined;
-                EZNetworkListener.OnUserLeft -= OnUserLeft;
+                EZNetworkListener.OnAttemptToConnect -= ForwardAttemptToConnect;
+                EZNetworkListener.OnConnected -= ForwardConnected;
+                EZNetworkListener.OnDisconnected -= ForwardDisconnected;
+                EZNetworkListener.OnError -= ForwardError;
+                EZNetworkListener.OnFailedToConnect -= ForwardFailedToConnect;
+                EZNetworkListener.OnMessageReceived -= ForwardMessageReceived;
+                EZNetworkListener.OnNetworkStop -= ForwardNetworkStop;
+                EZNetworkListener.OnPropertyChange -= ForwardPropertyChange;
+                EZNetworkListener.OnServerPropertyChange -= ForwardServerPropertyChange;
+                EZNetworkListener.OnUserJoined -= ForwardUserJoined;
+                EZNetworkListener.OnUserLeft -= ForwardUserLeft;
                 EventsAreRegistered = false;
             }
         }
+
+        /// <summary>
+        /// The listener calls these, and each calls whoever is subscribed to EZN's event at that moment.
+        /// </summary>
+        private static void ForwardAttemptToConnect() { if (OnAttemptToConnect != null) OnAttemptToConnect(); }
+        private static void ForwardConnected() { if (OnConnected != null) OnConnected(); }
+        private static void ForwardDisconnected() { if (OnDisconnected != null) OnDisconnected(); }
+        private static void ForwardError(string e) { if (OnError != null) OnError(e); }
+        private static void ForwardFailedToConnect() { if (OnFailedToConnect != null) OnFailedToConnect(); }
+        private static void ForwardMessageReceived(object obj, int connectionId) { if (OnMessageReceived != null) OnMessageReceived(obj, connectionId); }
+        private static void ForwardNetworkStop() { if (OnNetworkStop != null) OnNetworkStop(); }
+        private static void ForwardPropertyChange(int connectionId, string key, object value) { if (OnPropertyChange != null) OnPropertyChange(connectionId, key, value); }
+        private static void ForwardServerPropertyChange(string key, object value) { if (OnServerPropertyChange != null) OnServerPropertyChange(key, value); }
+        private static void ForwardUserJoined(int connectionId) { if (OnUserJoined != null) OnUserJoined(connectionId); }
+        private static void ForwardUserLeft(int connectionId) { if (OnUserLeft != null) OnUserLeft(connectionId); }
         #endregion
 
         #region EventDefinition
