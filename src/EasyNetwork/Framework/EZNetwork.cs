@@ -22,7 +22,7 @@ namespace EasyNetwork.Framework
         {
             get
             {
-                return new Dictionary<string, object>(_serverProperties);
+                return _serverProperties == null ? new Dictionary<string, object>() : new Dictionary<string, object>(_serverProperties);
             }
         }
 
@@ -150,7 +150,7 @@ namespace EasyNetwork.Framework
                 Connections[connection.connectionId] = connection;
             }
 
-            return current;
+            return current == null ? connection : current;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -442,7 +442,10 @@ namespace EasyNetwork.Framework
 
         public static void ForceServerProperty(string name, object obj)
         {
-            AddServerProperty(name, obj, true);
+            if (Connected)
+            {
+                AddServerProperty(name, obj, true);
+            }
         }
 
         public static object GetServerProperty(string name)

@@ -24,7 +24,7 @@ namespace EasyNetwork.Processors
                 }
                 case EZCommands.GET_CONNECTED:
                 {
-                    EZNetwork.myNetwork.FireDisconnectedEvent((int)IO.ByteArrayToObject(msg.Data));
+                    EZNetwork.myNetwork.FireConnectedEvent((int)IO.ByteArrayToObject(msg.Data));
                     break;
                 }
                 case EZCommands.GET_ID:
