@@ -26,7 +26,7 @@ public static class NetworkPlayerFactory
 
         //We check to see if its a valid player
         // this is from EasyNetwork
-        if (!ValidatePlayer(connectionId) && connection.GetProperty("Initialized") != null)
+        if (!ValidatePlayer(connectionId) && connection != null && connection.GetProperty("Initialized") != null)
         {
             CreateNetworkPlayer(connection);
             //Extract the username

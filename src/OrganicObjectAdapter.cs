@@ -64,14 +64,15 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
     }
 
     /// <summary>
-    /// A non-empty TargetId overrides TargetPosition and follows that organic instead, with a
-    /// looser stop radius.
+    /// A non-empty TargetId that names an existing organic overrides TargetPosition and follows
+    /// that organic instead, with a looser stop radius.
     /// </summary>
     protected void Movement() {
         Vector3 target = OrganicObjectInfoAggregate.TargetPosition;
         float threshold = 0.1f;
-        if (OrganicObjectInfoAggregate.TargetId != string.Empty) {
-            target = OrganicController.RetrieveOrganic(OrganicObjectInfoAggregate.TargetId).transform.position;
+        OrganicObjectAdapter targetOrganic = string.IsNullOrEmpty(OrganicObjectInfoAggregate.TargetId) ? null : OrganicController.RetrieveOrganic(OrganicObjectInfoAggregate.TargetId);
+        if (targetOrganic != null) {
+            target = targetOrganic.transform.position;
             // Hysteresis: once arrived, the radius grows from 1.0 to 1.25 so small jitter does not
             // toggle moving on and off.
             threshold = Destination ? 1.25f : 1.0f;

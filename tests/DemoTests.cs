@@ -391,6 +391,24 @@ public class DemoTests : SceneTest
     }
 
     [Fact]
+    public void FollowingAPlayerWhoLeavesRaisesNoError()
+    {
+        var m = Enter("9125", out var p);
+        dynamic d;
+        using var b = Second("MmoRoom", out d, "9125", "bob");
+        d.Login.JoinBT();
+        Input.PressKey(KeyCode.W);
+        Assert.True(Peer.Until(() => m.Names(m.Env.players) == "alice,bob" && p.transform.position.z > 1, own, b));
+        Input.ReleaseKey(KeyCode.W);
+        Input.Click(m.Env.players.Find("bob").position);
+        Assert.True(Peer.Until(() => p.OrganicObjectInfoAggregate.TargetId == "1", own, b));
+        b.Ezn("Disconnect");
+        Assert.True(Peer.Until(() => m.Env.players.childCount == 1, own, b));
+        Peer.Wait(0.1, own);
+        Assert.Equal("", errors);
+    }
+
+    [Fact]
     public void HostLeavingClearsTheClientsWorldForGood()
     {
         var m = Enter("9124", out _);
