@@ -14,11 +14,10 @@ public static class Vector3Helper {
     }
 
     /// <summary>
-    /// Same as above but seeded with the current height as y before normalizing, so the offset is
-    /// not strictly horizontal.
+    /// Same as above but with no y part, so the offset is horizontal and the height stays.
     /// </summary>
     public static Vector3 GetRandomVector3Flat(this Vector3 currentVector3, float radius) {
-        return new Vector3(Random.Range(-radius, radius), (currentVector3).y, Random.Range(-radius, radius)).normalized + currentVector3;
+        return new Vector3(Random.Range(-radius, radius), 0f, Random.Range(-radius, radius)).normalized + currentVector3;
     }
 
     /// <summary>

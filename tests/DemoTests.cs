@@ -348,6 +348,18 @@ public class DemoTests : SceneTest
     }
 
     [Fact]
+    public void AnNpcOnHighGroundRoamsAtItsHeight()
+    {
+        var m = Enter("9126", out var p);
+        p.transform.position = new Vector3(0, 10, 0);
+        m.Game.AddChickenBT();
+        Assert.True(Peer.Until(() => m.Env.npcs.childCount == 1, own));
+        var npc = m.Env.npcs.GetChild(0).GetComponent<NPCController>();
+        Assert.True(Peer.Until(() => npc.State == NPCController.NPCState.FollowingTarget, own));
+        Assert.Equal(10f, npc.OrganicObjectInfoAggregate.TargetPosition.y);
+    }
+
+    [Fact]
     public void DisconnectClearsTheEnvironmentAndFactories()
     {
         var m = Enter("9122", out var p);
