@@ -60,8 +60,8 @@ public class OrganicObjectInfo {
     public OrganicObjectInfo(OrganicObjectInfo otherOrganicObjectInfo) {
         _id = otherOrganicObjectInfo._id;
         _hp = otherOrganicObjectInfo._hp;
-        _currentPosition = otherOrganicObjectInfo._currentPosition;
-        _targetPosition = otherOrganicObjectInfo._targetPosition;
+        _currentPosition = (float[])otherOrganicObjectInfo._currentPosition.Clone();
+        _targetPosition = (float[])otherOrganicObjectInfo._targetPosition.Clone();
         _rotation = otherOrganicObjectInfo._rotation;
         _state = otherOrganicObjectInfo._state;
         _targetId = otherOrganicObjectInfo._targetId;
@@ -143,7 +143,7 @@ public class OrganicObjectInfo {
 
     #region Utils
     /// <summary>
-    /// Clone uses the duplicator, so it inherits the shared position arrays.
+    /// Clone uses the duplicator, so it gets its own copies of the position arrays.
     /// </summary>
     public OrganicObjectInfo Clone() {
         OrganicObjectInfo clone = new OrganicObjectInfo(this);
