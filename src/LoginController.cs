@@ -77,7 +77,7 @@ public class LoginController : MonoBehaviour
         EZN.OnAttemptToConnect -= OnAttemptToConnect;    
         EZN.OnError -= OnError;
 
-        Transform loginTransform = EnvironmentController.Instance.LoginTransform;
+        Transform loginTransform = EnvironmentController.Instance ? EnvironmentController.Instance.LoginTransform : null;
         if (loginTransform != null)
         {
             loginTransform.gameObject.SetActive(false);

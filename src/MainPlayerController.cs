@@ -81,9 +81,9 @@ public class MainPlayerController : MonoBehaviour {
             default:
                 break;
         }
-        // Key flags still update while disconnected, so held keys take effect on the next change
-        // after connecting.
-        if (EasyNetwork.EZN.Connected) {
+        // Key flags still update while disconnected or before the local player exists, so held keys
+        // take effect on the next change after that.
+        if (EasyNetwork.EZN.Connected && MainPlayerControllerComponent != null) {
             SetMainPlayerDirection();
         }
     }
