@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -195,17 +194,8 @@ public class GameScreenTests : SceneTest
         Assert.True(lm.shangchangObj.activeSelf && lm.fubenObj.activeSelf);
         lm.ChangefubenObj();
         string asked = null;
-        using (var http = new HttpListener())
+        using (Http("http://127.0.0.1:8090/", path => { asked = path; return Encoding.UTF8.GetBytes(Dungeons); }))
         {
-            http.Prefixes.Add("http://127.0.0.1:8090/");
-            http.Start();
-            http.GetContextAsync().ContinueWith(t =>
-            {
-                asked = Uri.UnescapeDataString(t.Result.Request.Url.AbsolutePath);
-                var b = Encoding.UTF8.GetBytes(Dungeons);
-                t.Result.Response.OutputStream.Write(b, 0, b.Length);
-                t.Result.Response.Close();
-            });
             lm.ChangeFBUI();
             for (int i = 0; i < 500 && lm.fubenBG.childCount == 0; i++) { Thread.Sleep(10); EngineLoop.Step(); }
         }

@@ -61,6 +61,24 @@ public abstract class SceneTest : IDisposable
         return s;
     }
 
+    /// <summary>A loopback HTTP server until disposed: each request gets body(its unescaped path), or 404 where that is null.</summary>
+    protected static System.Net.HttpListener Http(string prefix, Func<string, byte[]> body)
+    {
+        var http = new System.Net.HttpListener();
+        http.Prefixes.Add(prefix);
+        http.Start();
+        void Serve() => http.GetContextAsync().ContinueWith(c =>
+        {
+            var r = c.Result.Response;
+            byte[] b = body(Uri.UnescapeDataString(c.Result.Request.Url.AbsolutePath));
+            if (b != null) r.OutputStream.Write(b, 0, b.Length); else r.StatusCode = 404;
+            r.Close();
+            Serve();
+        });
+        Serve();
+        return http;
+    }
+
     /// <summary>A scene object holding a component, under an optional parent.</summary>
     protected static T Make<T>(string name, GameObject parent = null) where T : Component
     {

@@ -229,17 +229,7 @@ public class ShopTests : SceneTest
     public void NoticeLoadsAndIntroWithoutImageTips()
     {
         own = Peer.Own();
-        using var http = new System.Net.HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:8080/");
-        http.Start();
-        void Serve() => http.GetContextAsync().ContinueWith(c =>
-        {
-            var r = c.Result.Response;
-            if (c.Result.Request.Url.AbsolutePath == "/notice/GFXM.jpg") r.OutputStream.Write(new byte[] { 1 }, 0, 1); else r.StatusCode = 404;
-            r.Close();
-            Serve();
-        });
-        Serve();
+        using var http = Http("http://127.0.0.1:8080/", path => path == "/notice/GFXM.jpg" ? new byte[] { 1 } : null);
         var gg = On<GongGao>("GameControl");
         gg.ggObj.SetActive(false);
         gg.ChangeGG();

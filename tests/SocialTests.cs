@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -187,10 +186,7 @@ public class SocialTests : SceneTest
         Ui<LoadMessage>();
         var js = Ui<JishowControl>();
         var jyh = Ui<JYHControl>();
-        using var http = new HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:7103/");
-        http.Start();
-        http.GetContextAsync().ContinueWith(t => { var r = t.Result.Response; r.OutputStream.Write(Encoding.UTF8.GetBytes(lots)); r.Close(); });
+        using var http = Http("http://127.0.0.1:7103/", path => Encoding.UTF8.GetBytes(lots));
         Serve(7102);
         jyh.OpenJYH();
         Expect("[拍卖信息]me");
