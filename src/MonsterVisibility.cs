@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Tracks whether the parent monster is on screen so its health bar is shown only then.
 /// </summary>
-public class testt : MonoBehaviour {
+public class MonsterVisibility : MonoBehaviour {
     public Monster mon;
 	// Use this for initialization
 	void Start () {
