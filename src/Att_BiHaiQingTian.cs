@@ -54,7 +54,7 @@ public class Att_BiHaiQingTian : MonoBehaviour {
             temp.GetComponent<Text>().color = jinengcolor;
             temp.transform.SetParent(cavnasUI.transform);
 
-            GameObject audio = (GameObject)Instantiate(_audio);
+            GameObject audio = Instantiate(_audio);
             audio.SetActive(true);
             Destroy(audio, 5);
 

@@ -46,7 +46,7 @@ public class Att_HaiChaoGuXing : MonoBehaviour {
         temp.name = "JuFeng";
         Destroy(temp, 2.0f);
 
-        GameObject audio = (GameObject)Instantiate(_audio);
+        GameObject audio = Instantiate(_audio);
         audio.SetActive(true);
 
         Destroy(audio, 3);

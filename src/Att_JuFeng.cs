@@ -53,10 +53,10 @@ public class Att_JuFeng : MonoBehaviour {
         _cdTime = CD;
 
         //调用特效预制体
-        GameObject bullet = (GameObject)Instantiate(model, transform.position, look.transform.rotation);//特效位置
+        GameObject bullet = Instantiate(model, transform.position, look.transform.rotation);//特效位置
         bullet.SetActive(true);
 
-        GameObject audio = (GameObject)Instantiate(_audio);
+        GameObject audio = Instantiate(_audio);
         audio.SetActive(true);
         Destroy(audio, 3);
 

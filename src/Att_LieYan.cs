@@ -45,7 +45,7 @@ public class Att_LieYan : MonoBehaviour
     public void TouchDown()
     {
         //调用特效预制体
-        look = (GameObject)Instantiate(model, transform.position, transform.rotation);//特效位置
+        look = Instantiate(model, transform.position, transform.rotation);//特效位置
         look.transform.localEulerAngles = new Vector3(-90, 0, 0);
 
         look.SetActive(true);

@@ -105,7 +105,7 @@ public class Att_XiongMaoQuan : MonoBehaviour {
             sfCount--;
             // coumt only ever grows, so each spawned effect gets a distinct, increasing Count.
             coumt++;
-            GameObject go = Instantiate(model, transform.position + new Vector3(0, 0.7f, 0), model.transform.rotation) as GameObject;
+            GameObject go = Instantiate(model, transform.position + new Vector3(0, 0.7f, 0), model.transform.rotation);
             go.SetActive(true);
             go.GetComponent<XMQ>().Count =coumt;
             // Effect lives 8 seconds and its sound 3, whether or not anything else removes them.

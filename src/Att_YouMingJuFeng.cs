@@ -66,7 +66,7 @@ public class Att_YouMingJuFeng : MonoBehaviour {
         {
             return;
         }
-        look = Instantiate(model, transform.position, transform.rotation) as GameObject;
+        look = Instantiate(model, transform.position, transform.rotation);
         look.transform.localEulerAngles = new Vector3(0, 0, 0);
         look.name = "JuFeng";
         look.SetActive(true);

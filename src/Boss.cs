@@ -291,7 +291,7 @@ public class Boss : MonoBehaviour
         {
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = (int)(ClientControl.playerInfo.gongJi * 2) - GetComponent<GamePlayerInfo>().fangYu;
+            int value1 = ClientControl.playerInfo.gongJi * 2 - GetComponent<GamePlayerInfo>().fangYu;
             if (value1 <= 0)
             {
                 value1 = 1;

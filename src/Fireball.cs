@@ -65,7 +65,7 @@ public class Fireball : MonoBehaviour
 
             Destroy(gameObject); //Destroy myself First
 
-            GameObject e = (GameObject)GameObject.Instantiate(explotion);
+            GameObject e = GameObject.Instantiate(explotion);
             e.transform.position = transform.position;
             Destroy(e, 2);
 
