@@ -49,17 +49,17 @@ public class Att_BiHaiQingTian : MonoBehaviour {
         // ptgj for hxgj.
         if (t<=0)
         {
-            GameObject temp = Instantiate(Resources.Load("技能Txt")) as GameObject;
-            temp.GetComponent<Text>().text = jinengTxt;
-            temp.GetComponent<Text>().color = jinengcolor;
-            temp.transform.SetParent(cavnasUI.transform);
+            GameObject skillText = Instantiate(Resources.Load("技能Txt")) as GameObject;
+            skillText.GetComponent<Text>().text = jinengTxt;
+            skillText.GetComponent<Text>().color = jinengcolor;
+            skillText.transform.SetParent(cavnasUI.transform);
 
             GameObject audio = Instantiate(_audio);
             audio.SetActive(true);
             Destroy(audio, 5);
 
-            temp.transform.localScale = new Vector3(0, 0, 0);
-            Destroy(temp, 5.0f);
+            skillText.transform.localScale = new Vector3(0, 0, 0);
+            Destroy(skillText, 5.0f);
 
             t = CD;
 

@@ -41,10 +41,10 @@ public class Att_HaiChaoGuXing : MonoBehaviour {
         _cdTime = CD;
 
         //调用特效预制体
-        GameObject temp = Instantiate(model, model.transform.position, model.transform.rotation);//特效位置
-        temp.SetActive(true);
-        temp.name = "JuFeng";
-        Destroy(temp, 2.0f);
+        GameObject effect = Instantiate(model, model.transform.position, model.transform.rotation);//特效位置
+        effect.SetActive(true);
+        effect.name = "JuFeng";
+        Destroy(effect, 2.0f);
 
         GameObject audio = Instantiate(_audio);
         audio.SetActive(true);

@@ -16,13 +16,13 @@ public class Att_HaiWang : MonoBehaviour {
     public float t;
 
 	void Start () {
-        GameObject temp = Instantiate(haiwang, haiwang.transform.position, haiwang.transform.rotation);//特效位置
-        temp.SetActive(true);
-        temp.name = "JuFeng";
+        GameObject decoy = Instantiate(haiwang, haiwang.transform.position, haiwang.transform.rotation);//特效位置
+        decoy.SetActive(true);
+        decoy.name = "JuFeng";
 
         // From here haiwang refers to the spawned copy, so the spin and position swaps act on it,
         // not the original.
-        haiwang = temp;
+        haiwang = decoy;
         t = 0;
 	}
 	

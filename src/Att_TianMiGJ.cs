@@ -114,16 +114,16 @@ public class Att_TianMiGJ : MonoBehaviour
             // spawns no effect but still spends a charge and dashes.
             if (jinengTuBiao.sprite == sps[0])
             {
-                GameObject a1 = Instantiate(model, transform.position + new Vector3(0, 0.7f, 0), model.transform.rotation);
-                a1.SetActive(true);
-                a1.name = "TangXin1";
+                GameObject effect = Instantiate(model, transform.position + new Vector3(0, 0.7f, 0), model.transform.rotation);
+                effect.SetActive(true);
+                effect.name = "TangXin1";
             }
             else if (jinengTuBiao.sprite == sps[1])
             {
                 // Uses model's rotation, not model1's, so both variants face the same way.
-                GameObject a1 = Instantiate(model1, transform.position + new Vector3(0, 0.7f, 0), model.transform.rotation);
-                a1.SetActive(true);
-                a1.name = "TangXin2";
+                GameObject effect = Instantiate(model1, transform.position + new Vector3(0, 0.7f, 0), model.transform.rotation);
+                effect.SetActive(true);
+                effect.name = "TangXin2";
             }
 
             GameObject audioClip = Instantiate(Resources.Load("ShanXianS")) as GameObject;

@@ -24,8 +24,8 @@ public class LYControl : MonoBehaviour
             yield return new WaitForSeconds(0.04f);
             // Children 0 to 3 are never picked. The int range excludes childCount, so a valid
             // child is chosen when there are more than 4.
-            int roand = Random.RandomRange(4, transform.childCount);
-            GameObject cloneobj = Instantiate(transform.GetChild(roand).gameObject, transform.GetChild(roand).position, transform.GetChild(roand).rotation);
+            int childIndex = Random.RandomRange(4, transform.childCount);
+            GameObject cloneobj = Instantiate(transform.GetChild(childIndex).gameObject, transform.GetChild(childIndex).position, transform.GetChild(childIndex).rotation);
             cloneobj.SetActive(true);
             cloneobj.transform.localScale = new Vector3(2.5f, 2.5f, 2.5f);
             // The "XMQ" name makes each clone hit bosses as the XMQ skill through OnTriggerEnter.

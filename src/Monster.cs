@@ -64,13 +64,13 @@ public class Monster : MonoBehaviour {
             {
                 if (ClientControl.gameType == "1")
                 {
-                    int a = UnityEngine.Random.RandomRange(0, 1001);
-                    if (a <= int.Parse(ClientControl.fbmsg.yincangjianglibaolv))
+                    int roll = UnityEngine.Random.RandomRange(0, 1001);
+                    if (roll <= int.Parse(ClientControl.fbmsg.yincangjianglibaolv))
                     {
                         GameObject.Find("ScriptsControl").GetComponent<ClientControl>().
                         SendMsg("[获取妖灵]" + OnTimePlayer.zhanghao + "|" + ClientControl.fbmsg.yincangjiangli);
                     }
-                    else if (a <= int.Parse(ClientControl.fbmsg.jianglibaolv)+int.Parse(ClientControl.fbmsg.yincangjianglibaolv))
+                    else if (roll <= int.Parse(ClientControl.fbmsg.jianglibaolv)+int.Parse(ClientControl.fbmsg.yincangjianglibaolv))
                     {
                         GameObject.Find("ScriptsControl").GetComponent<ClientControl>().
                         SendMsg("[获取金币]" + OnTimePlayer.zhanghao + "|" + ClientControl.fbmsg.jiangli);
@@ -111,9 +111,9 @@ public class Monster : MonoBehaviour {
         if (!die&&!isJF&&GetComponent<NavMeshAgent>())
         {
             nav.enabled = true;
-            float ss = 15;
-            if (GameObject.Find("Boss"))ss = 150;
-            if (Vector3.Distance(transform.position,player.position)< ss)
+            float chaseRange = 15;
+            if (GameObject.Find("Boss"))chaseRange = 150;
+            if (Vector3.Distance(transform.position,player.position)< chaseRange)
             {
                 if (!zhuibu)
                 {
@@ -190,10 +190,10 @@ public class Monster : MonoBehaviour {
             {
                 GameObject ps = Instantiate(Resources.Load("PDS")) as GameObject;
                 Destroy(ps, 3);
-                GameObject g = Instantiate(pd,pd.transform.position,pd.transform.rotation);
-                g.SetActive(true);
-                g.GetComponent<PaoDan>().player = player;
-                g.GetComponent<PaoDan>().gongji = this.GetComponent<GamePlayerInfo>().gongJi;
+                GameObject shell = Instantiate(pd,pd.transform.position,pd.transform.rotation);
+                shell.SetActive(true);
+                shell.GetComponent<PaoDan>().player = player;
+                shell.GetComponent<PaoDan>().gongji = this.GetComponent<GamePlayerInfo>().gongJi;
             }
         }
         StartCoroutine(LoadPD());
