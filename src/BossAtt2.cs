@@ -40,13 +40,13 @@ public class BossAtt2 : MonoBehaviour
         {
             // Fixed base damage of 30 minus player defence, at least 1, applied on each particle
             // collision.
-            int value1 = 30 - ClientControl.playerInfo.fangYu;
-            if (value1 <= 0)
+            int damage = 30 - ClientControl.playerInfo.fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            other.gameObject.GetComponent<PlayerMove>().hp -= value1;
+            other.gameObject.GetComponent<PlayerMove>().hp -= damage;
         }
     }
 

@@ -19,13 +19,13 @@ public class PlayerMove : MonoBehaviour {
         //怪物炮弹、巨龙陨石碰玩家
         if (other.name == "PaoDan" || other.name == "LongYun")
         {
-            int value1 = (other.name == "PaoDan" ? other.GetComponent<PaoDan>().gongji : other.GetComponent<LongYun>().gongji) - ClientControl.playerInfo.fangYu;
-            if (value1 <= 0)
+            int damage = (other.name == "PaoDan" ? other.GetComponent<PaoDan>().gongji : other.GetComponent<LongYun>().gongji) - ClientControl.playerInfo.fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
         }
     }
 
