@@ -1,4 +1,5 @@
 using EasyNetwork;
+using EasyNetwork.Constants;
 using UnityEngine;
 
 /// <summary>
@@ -142,11 +143,11 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
     }
 
     /// <summary>
-    /// Sends the value 2 reliably first, then the actual damage 0.2 s later unless the target is
+    /// Broadcasts emote 2 first, then the actual damage 0.2 s later unless the target is
     /// itself.
     /// </summary>
     public void InflictDamage() {
-        EasyNetwork.EZN.Send(2, 1u);
+        EasyNetwork.EZN.Send(2, EZProtocols.BROADCAST_ALL);
         if (OrganicObjectInfoAggregate.Id != OrganicObjectInfoAggregate.TargetId) {
             Invoke("InvokeSendDamage", 0.2f);
         }
@@ -154,6 +155,6 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
 
     private void InvokeSendDamage() {
         DamageInfo dmg = DamageFactory.CreateDamage(OrganicObjectInfoAggregate.Id, OrganicObjectInfoAggregate.TargetId, 100);
-        EasyNetwork.EZN.Send(dmg, 1u);
+        EasyNetwork.EZN.Send(dmg, EZProtocols.BROADCAST_ALL);
     }
 }

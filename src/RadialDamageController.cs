@@ -14,7 +14,7 @@ public class RadialDamageController : MonoBehaviour {
     private void Start() {
         string[] recipients = CastSphereRay();
         DamageInfo dmg = DamageFactory.CreateDamage(parentId, recipients, amount);
-        EasyNetwork.EZN.Send(dmg, 1u);
+        EasyNetwork.EZN.Send(dmg, EZProtocols.BROADCAST_ALL);
         Destroy(gameObject);
     }
 
