@@ -59,43 +59,35 @@ public class ArmorFactory : MonoBehaviour
 
     Transform CreateHand(int index)
     {
-        Transform hand = Instantiate(Hands[index]);
-        return hand;
+        return Instantiate(Hands[index]);
     }
 
     Transform CreateFeet(int index)
     {
-        Transform feet = Instantiate(Feets[index]);
-        return feet;
+        return Instantiate(Feets[index]);
     }
     Transform CreateChest(int index)
     {
-        Transform chest = Instantiate(Chests[index]);
-        return chest;
+        return Instantiate(Chests[index]);
     }
     Transform CreateHead(int index)
     {
-        Transform head = Instantiate(Heads[index]);
-        return head;
+        return Instantiate(Heads[index]);
     }
     Transform CreateShoulders(int index)
     {
-        Transform shoulders = Instantiate(Shoulders[index]);
-        return shoulders;
+        return Instantiate(Shoulders[index]);
     }
     Transform CreateCape(int index)
     {
-        Transform cape = Instantiate(Capes[index]);
-        return cape;
+        return Instantiate(Capes[index]);
     }
     Transform CreateLeftHand(int index)
     {
-        Transform leftHand = Instantiate(LeftHands[index]);
-        return leftHand;
+        return Instantiate(LeftHands[index]);
     }
     Transform CreateRightHand(int index)
     {
-        Transform rightHand = Instantiate(RightHands[index]);
-        return rightHand;
+        return Instantiate(RightHands[index]);
     }
 }

@@ -5,14 +5,12 @@ public static class DamageFactory {
 
     public static DamageInfo CreateDamage(string parentConnectionId,string[] recipients,int amount)
     {
-        DamageInfo dmg = new DamageInfo(parentConnectionId, recipients, amount);
-        return dmg;
+        return new DamageInfo(parentConnectionId, recipients, amount);
     }
 
     public static DamageInfo CreateDamage(string parentConnectionId,string recipient,int amount)
     {
-        DamageInfo dmg = new DamageInfo(parentConnectionId, new string[] { recipient }, amount);
-        return dmg;
+        return new DamageInfo(parentConnectionId, new string[] { recipient }, amount);
     }
 
     /// <summary>
@@ -21,13 +19,11 @@ public static class DamageFactory {
     /// </summary>
     public static DamageInfo CreateDamage(int parentConnectionId, int recipient, int amount)
     {
-        DamageInfo dmg = new DamageInfo(parentConnectionId.ToString(), new string[] { recipient.ToString() }, amount);
-        return dmg;
+        return new DamageInfo(parentConnectionId.ToString(), new string[] { recipient.ToString() }, amount);
     }
     public static DamageInfo CreateDamage(int parentConnectionId, int[] recipient, int amount)
     {
         // A null recipient array fails on the conversion call.
-        DamageInfo dmg = new DamageInfo(parentConnectionId.ToString(), recipient.ConvertToStringArray(), amount);
-        return dmg;
+        return new DamageInfo(parentConnectionId.ToString(), recipient.ConvertToStringArray(), amount);
     }
 }

@@ -33,9 +33,7 @@ public class MouseController : MonoBehaviour
     /// </summary>
     void SelectItem()
     {
-        Transform objectHit = null;
-
-        objectHit = RetrieveMouseOverObject();
+        Transform objectHit = RetrieveMouseOverObject();
 
         // This fires even when nothing was hit, passing null, so listeners treat null as a
         // deselect.
@@ -58,8 +56,6 @@ public class MouseController : MonoBehaviour
     /// </summary>
     Transform RetrieveMouseOverObject()
     {
-        Transform objectHit = null;
-
         // With no main camera no ray is cast, and the selection reports null.
         if (Camera.main)
         {
@@ -74,6 +70,6 @@ public class MouseController : MonoBehaviour
             }
         }
 
-        return objectHit;
+        return null;
     }
 }

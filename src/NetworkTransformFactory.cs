@@ -36,8 +36,7 @@ public class NetworkTransformFactory : MonoBehaviour {
 
     public static Transform SpawnPrefab(Transform prefab)
     {
-        Transform newObject = GameObject.Instantiate(prefab);
-        return newObject;
+        return GameObject.Instantiate(prefab);
     }
 
     public void Initialize()

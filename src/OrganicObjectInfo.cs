@@ -146,8 +146,7 @@ public class OrganicObjectInfo {
     /// Clone uses the duplicator, so it gets its own copies of the position arrays.
     /// </summary>
     public OrganicObjectInfo Clone() {
-        OrganicObjectInfo clone = new OrganicObjectInfo(this);
-        return clone;
+        return new OrganicObjectInfo(this);
     }
 
     public override string ToString() {
