@@ -84,7 +84,7 @@ public static class NetworkNPCFactory
     }
     public static bool ValidateNPC(string npcId)
     {
-        return NPCs.ContainsKey(npcId) ? true : false;
+        return NPCs.ContainsKey(npcId);
     }
 
     /// <summary>

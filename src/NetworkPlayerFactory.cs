@@ -127,7 +127,7 @@ public static class NetworkPlayerFactory
     }
     public static bool ValidatePlayer(int connectionId)
     {
-        return Players.ContainsKey(connectionId) ? true : false;
+        return Players.ContainsKey(connectionId);
     }
 
 
