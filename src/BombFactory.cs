@@ -7,11 +7,11 @@ public static class BombFactory {
         // Slot 0 of networkObjectPrefabs must hold the bomb prefab, and that prefab must carry a
         // RadialDamageController.
         Transform bomb = NetworkTransformFactory.SpawnPrefab(NetworkTransformFactory.Instance.networkObjectPrefabs[0]); //0 is the bomb index
-        RadialDamageController BombController = bomb.GetComponent<RadialDamageController>();
+        RadialDamageController bombController = bomb.GetComponent<RadialDamageController>();
         bomb.position = position;
-        BombController.radius = radius;
-        BombController.parentId = parentId;
-        BombController.amount = amount;
+        bombController.radius = radius;
+        bombController.parentId = parentId;
+        bombController.amount = amount;
         return bomb;
     }
 

@@ -190,9 +190,9 @@ public class MMOController : MonoBehaviour
     {
         int orgType = 0;
         // The NPC spawns at the local player's current position.
-        Vector3 v3 = MainPlayerController.MainPlayerTransform.position;
+        Vector3 position = MainPlayerController.MainPlayerTransform.position;
 
-        NetworkNPCFactory.CreateNewNetworkNPC(orgType, v3);
+        NetworkNPCFactory.CreateNewNetworkNPC(orgType, position);
     }
 
 

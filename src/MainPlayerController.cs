@@ -64,19 +64,19 @@ public class MainPlayerController : MonoBehaviour {
         MainPlayerControllerComponent.InflictDamage();
     }
 
-    private void SetKeyDirection(KeyCode keyCode, bool result) {
+    private void SetKeyDirection(KeyCode keyCode, bool pressed) {
         switch (keyCode) {
             case KeyCode.W:
-                forward = result;
+                forward = pressed;
                 break;
             case KeyCode.A:
-                left = result;
+                left = pressed;
                 break;
             case KeyCode.S:
-                backward = result;
+                backward = pressed;
                 break;
             case KeyCode.D:
-                right = result;
+                right = pressed;
                 break;
             default:
                 break;

@@ -97,10 +97,10 @@ public static class NetworkNPCFactory
         //npcId is "NPC_" + index + "_" + currentNPCIndex
         //index is the Prefab used for the NPC
 
-        var temp = npcId.Split('_')[1]; //This extracts the prefab index
+        var prefabIndex = npcId.Split('_')[1]; //This extracts the prefab index
 
         // Ids with fewer than two '_'-separated parts, or a non-numeric part, throw here.
-        return int.Parse(temp);
+        return int.Parse(prefabIndex);
     }
 
     /// <summary>

@@ -118,9 +118,9 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
     /// String ids are NPCs: an unknown id creates a new networked NPC instead of being dropped.
     /// </summary>
     public static void UseOrganicObjectInfoAggregate(string id, OrganicObjectInfo value) {
-        OrganicObjectAdapter group = NetworkNPCFactory.RetrieveController(id);
-        if (group != null) {
-            group.UseOrganicObjectInfo(value);
+        OrganicObjectAdapter organic = NetworkNPCFactory.RetrieveController(id);
+        if (organic != null) {
+            organic.UseOrganicObjectInfo(value);
         } else {
             NetworkNPCFactory.CreateNetworkNPC(value);
         }
@@ -130,8 +130,8 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
     /// Integer ids are player connections; no null check, so the player must already exist.
     /// </summary>
     public static void UseOrganicObjectInfoAggregate(int id, OrganicObjectInfo value) {
-        OrganicObjectAdapter group = NetworkPlayerFactory.RetrieveController(id);
-        group.UseOrganicObjectInfo(value);
+        OrganicObjectAdapter organic = NetworkPlayerFactory.RetrieveController(id);
+        organic.UseOrganicObjectInfo(value);
     }
 
     public void PlayEmote(int index) {

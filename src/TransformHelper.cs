@@ -20,12 +20,12 @@ public static class TransformHelper {
     /// Activates or deactivates all children on an element
     /// </summary>
     /// <param name="transform"></param>
-    /// <param name="answer"></param>
-    public static void SetActiveAllChildren(this Transform transform, bool answer)
+    /// <param name="active"></param>
+    public static void SetActiveAllChildren(this Transform transform, bool active)
     {
         foreach (Transform child in transform)
         {
-            child.gameObject.SetActive(answer);
+            child.gameObject.SetActive(active);
         }
     }
 
