@@ -41,7 +41,7 @@ public class NetworkController : MonoBehaviour {
 
 	void Update(){
 		// A missing username is shown as "NA", matching RetrieveUsername.
-		statusL.text = "CurrentId: " + EZN.CurrentId + ", Username: " + (((string)EZN.GetCurrentProperty("Username")) == null ? "NA" : 
+		statusL.text = "CurrentId: " + EZN.CurrentId + ", Username: " + (EZN.GetCurrentProperty("Username") == null ? "NA" : 
 				(string)EZN.GetCurrentProperty("Username"));
 		DisplayUsers ();
 	}
