@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Keybaord controller.
+/// Keyboard controller.
 /// </summary>
 public class KeyboardController : MonoBehaviour
 {
