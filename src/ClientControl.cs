@@ -370,10 +370,10 @@ public class ClientControl : MonoBehaviour {
         GameObject.Find("GameControl").GetComponent<JYHControl>().LoadJYH();
     }
 
-    public void BugYL(YLShopMsg tempMsg) {
+    public void BuyYL(YLShopMsg tempMsg) {
         EZN.Send("[购买妖灵]" + OnTimePlayer.zhanghao + "|" + JsonMapper.ToJson(tempMsg), 0);
     }
-    public void BugZTZ2_3(YLShopMsg tempMsg) {
+    public void BuyZTZ2_3(YLShopMsg tempMsg) {
         EZN.Send("[猪蹄子小宝箱]" + OnTimePlayer.zhanghao + "|" + JsonMapper.ToJson(tempMsg), 0);
     }
     public void GetYL(string ylName, int size) {

@@ -41,6 +41,6 @@ public class ShopControl : MonoBehaviour {
         msg._type = "钻石";
         msg._price = "50";
 
-        GameObject.Find("ScriptsControl").GetComponent<ClientControl>().BugZTZ2_3(msg);
+        GameObject.Find("ScriptsControl").GetComponent<ClientControl>().BuyZTZ2_3(msg);
     }
 }

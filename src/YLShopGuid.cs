@@ -32,6 +32,6 @@ public class YLShopGuid : MonoBehaviour
     {
         GameObject cd = Instantiate(Resources.Load("AN")) as GameObject;
         Destroy(cd, 3f);
-        GameObject.Find("ScriptsControl").GetComponent<ClientControl>().BugYL(msg);
+        GameObject.Find("ScriptsControl").GetComponent<ClientControl>().BuyYL(msg);
     }
 }
