@@ -1,4 +1,5 @@
 using EasyNetwork;
+using EasyNetwork.Constants;
 using LitJson;
 using System;
 using System.Collections;
@@ -390,7 +391,7 @@ public class ClientControl : MonoBehaviour {
     }
 
     public void SendMsgAll(string str) {
-        EZN.Send(str, 1u);
+        EZN.Send(str, EZProtocols.BROADCAST_ALL);
     }
 
     /// <summary>
@@ -419,7 +420,7 @@ public class ClientControl : MonoBehaviour {
         if (OnTimePlayer.juntuan != null) {
             _name = _name + "<color=#FF1493>【" + OnTimePlayer.juntuan.juntuanName + "·" + OnTimePlayer.guanyuan + "】</color>";
         }
-        EZN.Send("[Talk]" + _name + "|<color=#2F4F4F>" + msg.Replace("\n", string.Empty).Trim() + "</color>", 1u);
+        EZN.Send("[Talk]" + _name + "|<color=#2F4F4F>" + msg.Replace("\n", string.Empty).Trim() + "</color>", EZProtocols.BROADCAST_ALL);
     }
 }
 
