@@ -115,7 +115,7 @@ public class LoadMessage : MonoBehaviour {
 
         for (int i = 0; i < OnTimePlayer._yaoling.Count; ++i)
         {
-            GameObject obj = (GameObject)Instantiate(Resources.Load("妖灵UI")) as GameObject;
+            GameObject obj = (GameObject)Instantiate(Resources.Load("妖灵UI"));
 
             obj.transform.SetParent(yaolingBG);
 
@@ -229,7 +229,7 @@ public class LoadMessage : MonoBehaviour {
 
         for (int i = 0; i < fuben.Count; ++i)
         {
-            GameObject obj = (GameObject)Instantiate(Resources.Load("FBGuid")) as GameObject;
+            GameObject obj = (GameObject)Instantiate(Resources.Load("FBGuid"));
 
             obj.transform.SetParent(fubenBG);
 
@@ -270,7 +270,7 @@ public class LoadMessage : MonoBehaviour {
 
         for (int i = 0; i < ylShops.Count; ++i)
         {
-            GameObject obj = (GameObject)Instantiate(Resources.Load("ShopGuid")) as GameObject;
+            GameObject obj = (GameObject)Instantiate(Resources.Load("ShopGuid"));
 
             obj.transform.SetParent(ylShopBG);
 
@@ -291,7 +291,7 @@ public class LoadMessage : MonoBehaviour {
 
         for (int i = 0; i < OnTimePlayer._yaoling.Count; ++i)
         {
-            GameObject obj = (GameObject)Instantiate(Resources.Load("chuzhengGuid")) as GameObject;
+            GameObject obj = (GameObject)Instantiate(Resources.Load("chuzhengGuid"));
 
             obj.transform.SetParent(chuzhengBG);
 

@@ -44,7 +44,7 @@ public class PHBControl : MonoBehaviour {
 
         foreach (string _name in ClientControl.paihang.Keys)
         {
-            GameObject obj = (GameObject)Instantiate(Resources.Load("PHGuid")) as GameObject;
+            GameObject obj = (GameObject)Instantiate(Resources.Load("PHGuid"));
 
             obj.transform.SetParent(paBG);
 
