@@ -159,15 +159,11 @@ public class LoadMessage : MonoBehaviour {
 
             if (GameGift.fbGift.Contains("[获取妖灵]"))
             {
-                string[] tempList = GameGift.fbGift.Split('|');
-
                 GameObject.Find("ScriptsControl").GetComponent<ClientControl>().SendMsg(GameGift.fbGift);
             }
 
             if (GameGift.fbGift.Contains("[获取钻石]"))
             {
-                string[] tempList = GameGift.fbGift.Split('|');
-
                 GameObject.Find("ScriptsControl").GetComponent<ClientControl>().SendMsg(GameGift.fbGift);
             }
 
