@@ -27,7 +27,7 @@ public class YJGuid : MonoBehaviour
     /// <summary>
     /// 初始化
     /// </summary>
-    public void Inter(YouJianInfo temp)
+    public void Init(YouJianInfo temp)
     {
         info = temp;
         yaolingTitle.text = info._yaoling.zhongzu;

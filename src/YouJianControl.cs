@@ -49,7 +49,7 @@ public class YouJianControl : MonoBehaviour
             GameObject pp = Instantiate(Resources.Load("YJGuid")) as GameObject;
             pp.transform.SetParent(bg);
             pp.transform.localScale = Vector3.one;
-            pp.GetComponent<YJGuid>().Inter(infos[i]);
+            pp.GetComponent<YJGuid>().Init(infos[i]);
         }
 
         youjianUI.SetActive(true);
