@@ -92,10 +92,10 @@ public class Talk : MonoBehaviour {
 
         talkInput.text = string.Empty;
 
-        StartCoroutine(ConfigTime());
+        StartCoroutine(TalkCooldown());
     }
 
-    IEnumerator ConfigTime()
+    IEnumerator TalkCooldown()
     {
         canTalk = false;
 
