@@ -55,11 +55,11 @@ public class JYHControl : MonoBehaviour {
         }
         for (int i = 0; i < pmMsg.Count; i++)
         {
-            GameObject temp = Instantiate(Resources.Load("JYHGuid")) as GameObject;
-            temp.transform.SetParent(bg);
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, i * -100);
-            temp.GetComponent<JYHGuid>().info = pmMsg[i];
+            GameObject row = Instantiate(Resources.Load("JYHGuid")) as GameObject;
+            row.transform.SetParent(bg);
+            row.transform.localScale = Vector3.one;
+            row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, i * -100);
+            row.GetComponent<JYHGuid>().info = pmMsg[i];
         }
         bg.GetComponent<RectTransform>().sizeDelta = new Vector2(bg.GetComponent<RectTransform>().sizeDelta.x, 100 * pmMsg.Count);
     }
@@ -98,11 +98,11 @@ public class JYHControl : MonoBehaviour {
         }
         for (int i = 0; i < tempPmMsg.Count; i++)
         {
-            GameObject temp = Instantiate(Resources.Load("JYHGuid")) as GameObject;
-            temp.transform.SetParent(bg);
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, i * -100);
-            temp.GetComponent<JYHGuid>().info = tempPmMsg[i];
+            GameObject row = Instantiate(Resources.Load("JYHGuid")) as GameObject;
+            row.transform.SetParent(bg);
+            row.transform.localScale = Vector3.one;
+            row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, i * -100);
+            row.GetComponent<JYHGuid>().info = tempPmMsg[i];
         }
         bg.GetComponent<RectTransform>().sizeDelta = new Vector2(bg.GetComponent<RectTransform>().sizeDelta.x, 100 * tempPmMsg.Count);
     }

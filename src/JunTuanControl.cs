@@ -169,34 +169,34 @@ public class JunTuanControl : MonoBehaviour {
 
         for (int i = 0; i < OnTimePlayer.juntuan.chengyuan.Count; i++)
         {
-            GameObject temp = Instantiate(Resources.Load("JTCYGuid")) as GameObject;
-            temp.transform.SetParent(bg);
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -i * 50);
+            GameObject row = Instantiate(Resources.Load("JTCYGuid")) as GameObject;
+            row.transform.SetParent(bg);
+            row.transform.localScale = Vector3.one;
+            row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -i * 50);
 
-            temp.transform.GetChild(0).GetComponent<Text>().text = OnTimePlayer.juntuan.chengyuan[i].name;
-            temp.GetComponent<JTCYGuid>()._name = OnTimePlayer.juntuan.chengyuan[i].name;
+            row.transform.GetChild(0).GetComponent<Text>().text = OnTimePlayer.juntuan.chengyuan[i].name;
+            row.GetComponent<JTCYGuid>()._name = OnTimePlayer.juntuan.chengyuan[i].name;
             if (OnTimePlayer.juntuan.tuanzhang == OnTimePlayer.juntuan.chengyuan[i].name)
             {
-                temp.transform.GetChild(1).GetComponent<Text>().text = "军团长";
-                temp.GetComponent<JTCYGuid>().guanyuan = "军团长";
+                row.transform.GetChild(1).GetComponent<Text>().text = "军团长";
+                row.GetComponent<JTCYGuid>().guanyuan = "军团长";
             }
             else if (OnTimePlayer.juntuan.futuan01 == OnTimePlayer.juntuan.chengyuan[i].name)
             {
-                temp.transform.GetChild(1).GetComponent<Text>().text = "副团长";
-                temp.GetComponent<JTCYGuid>().guanyuan = "副团长";
+                row.transform.GetChild(1).GetComponent<Text>().text = "副团长";
+                row.GetComponent<JTCYGuid>().guanyuan = "副团长";
             }
             else if (OnTimePlayer.juntuan.futuan02 == OnTimePlayer.juntuan.chengyuan[i].name)
             {
-                temp.transform.GetChild(1).GetComponent<Text>().text = "副团长";
-                temp.GetComponent<JTCYGuid>().guanyuan = "副团长";
+                row.transform.GetChild(1).GetComponent<Text>().text = "副团长";
+                row.GetComponent<JTCYGuid>().guanyuan = "副团长";
             }
             else
             {
-                temp.transform.GetChild(1).GetComponent<Text>().text = "团员";
-                temp.GetComponent<JTCYGuid>().guanyuan = "团员";
+                row.transform.GetChild(1).GetComponent<Text>().text = "团员";
+                row.GetComponent<JTCYGuid>().guanyuan = "团员";
             }
-            temp.transform.GetChild(2).GetComponent<Text>().text = "贡献:"+OnTimePlayer.juntuan.chengyuan[i].score.ToString();
+            row.transform.GetChild(2).GetComponent<Text>().text = "贡献:"+OnTimePlayer.juntuan.chengyuan[i].score.ToString();
         }
         bg.GetComponent<RectTransform>().sizeDelta = new Vector2(bg.GetComponent<RectTransform>().sizeDelta.x,50*OnTimePlayer.juntuan.chengyuan.Count);
         juntuanName.text = OnTimePlayer.juntuan.juntuanName;
@@ -233,13 +233,13 @@ public class JunTuanControl : MonoBehaviour {
         }
         for (int i = 0; i < OnTimePlayer.juntuan.shenqing.Count; i++)
         {
-            GameObject temp = Instantiate(Resources.Load("JTSQGuid")) as GameObject;
-            temp.transform.SetParent(shenqingBg);
-            temp.transform.localScale = Vector3.one;
-            temp.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -i * 50);
+            GameObject row = Instantiate(Resources.Load("JTSQGuid")) as GameObject;
+            row.transform.SetParent(shenqingBg);
+            row.transform.localScale = Vector3.one;
+            row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -i * 50);
 
-            temp.transform.GetChild(0).GetComponent<Text>().text = OnTimePlayer.juntuan.shenqing[i];
-            temp.GetComponent<JTSQGuid>()._name = OnTimePlayer.juntuan.shenqing[i];
+            row.transform.GetChild(0).GetComponent<Text>().text = OnTimePlayer.juntuan.shenqing[i];
+            row.GetComponent<JTSQGuid>()._name = OnTimePlayer.juntuan.shenqing[i];
         }
         shenqingBg.GetComponent<RectTransform>().sizeDelta = new Vector2(shenqingBg.GetComponent<RectTransform>().sizeDelta.x, 50 * OnTimePlayer.juntuan.shenqing.Count);
 

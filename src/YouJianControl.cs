@@ -46,10 +46,10 @@ public class YouJianControl : MonoBehaviour
 
         for (int i = 0; i < infos.Count; i++)
         {
-            GameObject pp = Instantiate(Resources.Load("YJGuid")) as GameObject;
-            pp.transform.SetParent(bg);
-            pp.transform.localScale = Vector3.one;
-            pp.GetComponent<YJGuid>().Init(infos[i]);
+            GameObject row = Instantiate(Resources.Load("YJGuid")) as GameObject;
+            row.transform.SetParent(bg);
+            row.transform.localScale = Vector3.one;
+            row.GetComponent<YJGuid>().Init(infos[i]);
         }
 
         youjianUI.SetActive(true);
