@@ -260,28 +260,28 @@ public class Boss : MonoBehaviour
             Destroy(BDS, 3);
             // Damage is attack minus defence, raised to at least 1. For example, gongJi 50 and
             // fangYu 80 give 1.
-            int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
             // This hit deals double damage, and the popup shows it.
-            hp -= value1 * 2;
+            hp -= damage * 2;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation((value1 * 2).ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation((damage * 2).ToString());
         }
 
         //Boss技能碰玩家
         if (other.name == "Player"&&att1TX.activeSelf==true)
         {
-            int value1 = GetComponent<GamePlayerInfo>().gongJi - ClientControl.playerInfo.fangYu;
-            if (value1 <= 0)
+            int damage = GetComponent<GamePlayerInfo>().gongJi - ClientControl.playerInfo.fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            other.gameObject.GetComponent<PlayerMove>().hp -= value1*3;
+            other.gameObject.GetComponent<PlayerMove>().hp -= damage*3;
 
 
         }
@@ -291,15 +291,15 @@ public class Boss : MonoBehaviour
         {
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi * 2 - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi * 2 - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
         }
     }
 
@@ -317,15 +317,15 @@ public class Boss : MonoBehaviour
             {
                 GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
                 Destroy(BDS, 3);
-                int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-                if (value1 <= 0)
+                int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+                if (damage <= 0)
                 {
-                    value1 = 1;
+                    damage = 1;
                 }
 
-                hp -= value1;
+                hp -= damage;
 
-                ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+                ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
                 jufengT = 0;
             }
         }
@@ -339,15 +339,15 @@ public class Boss : MonoBehaviour
             {
                 GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
                 Destroy(BDS, 3);
-                int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-                if (value1 <= 0)
+                int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+                if (damage <= 0)
                 {
-                    value1 = 1;
+                    damage = 1;
                 }
 
-                hp -= value1;
+                hp -= damage;
 
-                ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+                ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
                 bllyT = 0;
             }
         }
@@ -360,15 +360,15 @@ public class Boss : MonoBehaviour
             Destroy(other.gameObject);
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
         }
 
 
@@ -378,20 +378,20 @@ public class Boss : MonoBehaviour
             Destroy(other.gameObject);
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
 
             GameObject HX = Instantiate(Resources.Load("huixue"), other.transform.position,other.transform.rotation) as GameObject;
             // Integer division means damage under 10 gives 0 here. HuiXue raises that to 1 on
             // pickup.
-            HX.GetComponent<HuiXue>().xueliang = value1 / 10;
+            HX.GetComponent<HuiXue>().xueliang = damage / 10;
         }
 
 
@@ -401,18 +401,18 @@ public class Boss : MonoBehaviour
             Destroy(other.gameObject);
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi*2 - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi*2 - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
 
             GameObject HX = Instantiate(Resources.Load("huixue"), other.transform.position, other.transform.rotation) as GameObject;
-            HX.GetComponent<HuiXue>().xueliang = value1 / 10;
+            HX.GetComponent<HuiXue>().xueliang = damage / 10;
         }
 
         //移动贪心 B2
@@ -421,15 +421,15 @@ public class Boss : MonoBehaviour
             Destroy(other.gameObject);
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi*4 - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi*4 - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
         }
 
     }

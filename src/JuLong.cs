@@ -108,16 +108,16 @@ public class JuLong : MonoBehaviour
         {
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
             // Doubled damage applies here too, and the popup shows it.
-            hp -= value1 * 2;
+            hp -= damage * 2;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation((value1 * 2).ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation((damage * 2).ToString());
         }
 
 
@@ -126,15 +126,15 @@ public class JuLong : MonoBehaviour
         {
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi * 2 - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi * 2 - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
         }
     }
 
@@ -150,15 +150,15 @@ public class JuLong : MonoBehaviour
             {
                 GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
                 Destroy(BDS, 3);
-                int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-                if (value1 <= 0)
+                int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+                if (damage <= 0)
                 {
-                    value1 = 1;
+                    damage = 1;
                 }
 
-                hp -= value1;
+                hp -= damage;
 
-                ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+                ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
                 jufengT = 0;
             }
         }
@@ -172,15 +172,15 @@ public class JuLong : MonoBehaviour
             {
                 GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
                 Destroy(BDS, 3);
-                int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-                if (value1 <= 0)
+                int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+                if (damage <= 0)
                 {
-                    value1 = 1;
+                    damage = 1;
                 }
 
-                hp -= value1;
+                hp -= damage;
 
-                ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+                ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
                 bllyT = 0;
             }
         }
@@ -192,15 +192,15 @@ public class JuLong : MonoBehaviour
             Destroy(other.gameObject);
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
         }
 
 
@@ -210,19 +210,19 @@ public class JuLong : MonoBehaviour
             Destroy(other.gameObject);
             GameObject BDS = Instantiate(Resources.Load("BDS")) as GameObject;
             Destroy(BDS, 3);
-            int value1 = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
-            if (value1 <= 0)
+            int damage = ClientControl.playerInfo.gongJi - GetComponent<GamePlayerInfo>().fangYu;
+            if (damage <= 0)
             {
-                value1 = 1;
+                damage = 1;
             }
 
-            hp -= value1;
+            hp -= damage;
 
-            ui.GetComponent<MonsterUIText>().HPAnimation(value1.ToString());
+            ui.GetComponent<MonsterUIText>().HPAnimation(damage.ToString());
 
             GameObject HX = Instantiate(Resources.Load("huixue"), other.transform.position, other.transform.rotation) as GameObject;
 
-            HX.GetComponent<HuiXue>().xueliang = value1 / 10;
+            HX.GetComponent<HuiXue>().xueliang = damage / 10;
         }
     }
 }
