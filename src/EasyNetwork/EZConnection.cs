@@ -91,13 +91,13 @@ namespace EasyNetwork
         #region connection_properties
         public void AddProperty(string name, object obj, bool force = false)
         {
-            uint command = (uint)EZCommands.PROPERTY_CHANGE;
+            uint command = EZCommands.PROPERTY_CHANGE;
             if (obj.GetType().IsSerializable)
             {
                 if (force)
                 {
                     _connectionProperties[name] = obj;
-                    command = (uint)EZCommands.PROPERTY_CHANGE_FORCED;
+                    command = EZCommands.PROPERTY_CHANGE_FORCED;
                 }
 
                 ArrayList dT = new ArrayList();

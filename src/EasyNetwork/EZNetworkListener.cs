@@ -86,13 +86,13 @@ namespace EasyNetwork
 
         public void RegisterEvents()
         {
-            RegisterHandler((short)MsgType.Connect, SimpleOnConnected);
-            RegisterHandler((short)MsgType.Disconnect, SimpleOnDisconnected);
-            RegisterHandler((short)MsgType.Error, SimpleOnError);
-            RegisterHandler((short)MESSAGE, SimpleOnMessageReceived);
-            RegisterHandler((short)MESSAGE_EXECUTOR, SimpleOnMessageReceived);
-            RegisterHandler((short)MESSAGE_HEADER, SimpleOnMessageReceived);
-            RegisterHandler((short)MESSAGE_PACKET, SimpleOnMessageReceived);
+            RegisterHandler(MsgType.Connect, SimpleOnConnected);
+            RegisterHandler(MsgType.Disconnect, SimpleOnDisconnected);
+            RegisterHandler(MsgType.Error, SimpleOnError);
+            RegisterHandler(MESSAGE, SimpleOnMessageReceived);
+            RegisterHandler(MESSAGE_EXECUTOR, SimpleOnMessageReceived);
+            RegisterHandler(MESSAGE_HEADER, SimpleOnMessageReceived);
+            RegisterHandler(MESSAGE_PACKET, SimpleOnMessageReceived);
         }
 
         void SimpleOnError(NetworkMessage netMsg)
@@ -108,13 +108,13 @@ namespace EasyNetwork
             if (EZNetwork.Protocol == EZNetworkProtocol.Server)
             {
                 
-                var data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_CONNECTIONS), netMsg.conn.connectionId);
+                var data = NetworkFactory.CreateNetworkMessage(null, EZProtocols.GET, EZCommands.GET_CONNECTIONS, netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_PROPERTIES), netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, EZProtocols.GET, EZCommands.GET_PROPERTIES, netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_ID), netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, EZProtocols.GET, EZCommands.GET_ID, netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
-                data = NetworkFactory.CreateNetworkMessage(null, (uint)(EZProtocols.GET), (uint)(EZCommands.GET_SERVER_PROPERTIES), netMsg.conn.connectionId);
+                data = NetworkFactory.CreateNetworkMessage(null, EZProtocols.GET, EZCommands.GET_SERVER_PROPERTIES, netMsg.conn.connectionId);
                 EZServerProcessor.ProcessMessage(data, netMsg.conn.connectionId);
                 EZServerProcessor.BroadcastConnected(netMsg.conn.connectionId);
             }
@@ -188,7 +188,7 @@ namespace EasyNetwork
         #region message_functions
         public void FireOnMessageReceived (EZNetworkMessage msg, int connectionId)
         {
-            if (msg.command == (uint)EZCommands.MESSAGE)
+            if (msg.command == EZCommands.MESSAGE)
             {
                 if (OnMessageReceived != null && msg != null)
                 {

@@ -6,7 +6,7 @@ namespace EasyNetwork
 {
     public class EZNetworkMessage:MessageBase
     {
-        public uint protocol = (uint)EZProtocols.BROADCAST_ALL;
+        public uint protocol = EZProtocols.BROADCAST_ALL;
 
         public uint command;
         public uint connectionId;

@@ -213,7 +213,7 @@ namespace EasyNetwork.Framework
             {
                 int first = IsServer && connectionsIds.Length > 1 ? CurrentId : connectionsIds[0];
 
-                if (protocol == (uint)EZProtocols.SPECIFIED_USERS)
+                if (protocol == EZProtocols.SPECIFIED_USERS)
                 {
                     ArrayList dT = new ArrayList();
 
@@ -274,7 +274,7 @@ namespace EasyNetwork.Framework
                 {
                     data = new byte[] { };
                 }
-                Send(data, new int[] { CurrentId }, (uint)EZProtocols.GET, command, (uint)CurrentId);
+                Send(data, new int[] { CurrentId }, EZProtocols.GET, command, (uint)CurrentId);
             }
         }
 
@@ -286,7 +286,7 @@ namespace EasyNetwork.Framework
                 {
                     data = new byte[] { };
                 }
-                Send(data, new int[] { connectionId }, (uint)EZProtocols.POST, command, (uint)CurrentId);
+                Send(data, new int[] { connectionId }, EZProtocols.POST, command, (uint)CurrentId);
             }
         }
 
@@ -294,7 +294,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                Send(data, new int[] { CurrentId }, (uint)EZProtocols.BROADCAST_ALL, (uint)EZCommands.MESSAGE, (uint)CurrentId);
+                Send(data, new int[] { CurrentId }, EZProtocols.BROADCAST_ALL, EZCommands.MESSAGE, (uint)CurrentId);
             }
         }
 
@@ -302,7 +302,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                Send(data, new int[] { CurrentId }, protocol, (uint)EZCommands.MESSAGE, (uint)CurrentId);
+                Send(data, new int[] { CurrentId }, protocol, EZCommands.MESSAGE, (uint)CurrentId);
             }
         }
 
@@ -310,8 +310,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
-                uint command = (uint)EZCommands.MESSAGE;
+                uint protocol = EZProtocols.SPECIFIED_USERS;
+                uint command = EZCommands.MESSAGE;
                 Send(data, new int[] { connectionId }, protocol, command, (uint)CurrentId);
             }
         }
@@ -320,8 +320,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
-                uint command = (uint)EZCommands.MESSAGE;
+                uint protocol = EZProtocols.SPECIFIED_USERS;
+                uint command = EZCommands.MESSAGE;
                 Send(data, connectionIds, protocol, command, (uint)CurrentId);
             }
         }
@@ -330,8 +330,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
-                uint command = (uint)EZCommands.MESSAGE;
+                uint protocol = EZProtocols.SPECIFIED_USERS;
+                uint command = EZCommands.MESSAGE;
                 Send(IO.ObjectToByteArray(obj), connectionIds, protocol, command, (uint)CurrentId);
             }
         }
@@ -340,8 +340,8 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint protocol = (uint)EZProtocols.SPECIFIED_USERS;
-                uint command = (uint)EZCommands.MESSAGE;
+                uint protocol = EZProtocols.SPECIFIED_USERS;
+                uint command = EZCommands.MESSAGE;
                 Send(IO.ObjectToByteArray(obj), new int[] { connectionId }, protocol, command, (uint)CurrentId);
             }
         }
@@ -350,7 +350,7 @@ namespace EasyNetwork.Framework
         {
             if (Connected)
             {
-                uint command = (uint)EZCommands.MESSAGE;
+                uint command = EZCommands.MESSAGE;
                 Send(IO.ObjectToByteArray(obj), new int[] { CurrentId }, protocol, command, (uint)CurrentId);
             }
         }
@@ -409,13 +409,13 @@ namespace EasyNetwork.Framework
 
         public static void AddServerProperty(string name, object obj, bool force = false)
         {
-            uint command = (uint)EZCommands.SERVER_PROPERTY_CHANGE;
+            uint command = EZCommands.SERVER_PROPERTY_CHANGE;
             if (obj.GetType().IsSerializable)
             {
                 if (force)
                 {
                     _serverProperties[name] = obj;
-                    command = (uint)EZCommands.SERVER_PROPERTY_CHANGE_FORCED;
+                    command = EZCommands.SERVER_PROPERTY_CHANGE_FORCED;
                 }
                 ArrayList dT = new ArrayList();
                 dT.Add(name);
