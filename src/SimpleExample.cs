@@ -110,9 +110,9 @@ public class SimpleExample : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Space))
         {
-            // The second argument is the protocol overload (uint), not a connection id; 1u selects
-            // reliable delivery.
-            EasyNetwork.EZN.Send(100, 1u); //Reliable Sending
+            // The second argument is the protocol overload (uint), not a connection id; BROADCAST_ALL
+            // sends to every connection, this one included.
+            EasyNetwork.EZN.Send(100, EasyNetwork.Constants.EZProtocols.BROADCAST_ALL); //Reliable Sending
         }
     }
 

@@ -39,7 +39,7 @@ namespace EasyNetwork {
         /// <summary>
         /// Passing an int literal without u binds to the connection-id overload, not this one.
         /// </summary>
-        public static void Send(object obj, uint protocol = 1u) {
+        public static void Send(object obj, uint protocol = EZProtocols.BROADCAST_ALL) {
             EZNetwork.Send(obj, protocol);
         }
 

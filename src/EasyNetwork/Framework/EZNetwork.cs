@@ -346,7 +346,7 @@ namespace EasyNetwork.Framework
             }
         }
 
-        public static void Send(object obj, uint protocol = 1)
+        public static void Send(object obj, uint protocol = EZProtocols.BROADCAST_ALL)
         {
             if (Connected)
             {
