@@ -16,8 +16,7 @@ namespace EasyNetwork
 
         public override void Initialize()
         {
-            NetworkClient client = new NetworkClient();
-            EZNetwork.Client = client;
+            EZNetwork.Client = new NetworkClient();
             RegisterEvents();
             ConnectToServer();
         }

@@ -83,9 +83,7 @@ namespace EasyNetwork
 
         private int retrieveBufferSize(byte[] packet)
         {
-            int bufferSize = 0;
-              bufferSize = (int)IO.ByteArrayToObject(packet);
-            return bufferSize;
+            return (int)IO.ByteArrayToObject(packet);
         }
 
         #region connection_properties

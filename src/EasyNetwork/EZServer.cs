@@ -29,8 +29,7 @@ namespace EasyNetwork
 		private NetworkClient ConnectToSelf()
 		{
 			FireAttemptToConnectEvent ();
-			NetworkClient client = ClientScene.ConnectLocalServer ();
-			return client;
+			return ClientScene.ConnectLocalServer ();
 		}
 
         public override void Stop()

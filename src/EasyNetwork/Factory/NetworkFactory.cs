@@ -24,14 +24,12 @@ namespace EasyNetwork.Factory
 
         public static EZConnection CreateEZConnection(NetworkConnection networkConnection)
         {
-            var connection = new EZConnection(networkConnection);
-            return connection;
+            return new EZConnection(networkConnection);
         }
 
         public static EZConnection CreateEZConnection(int connectionId)
         {
-            var connection = new EZConnection(connectionId);
-            return connection;
+            return new EZConnection(connectionId);
         }
 
         public static EZNetworkMessage CreateNetworkMessage(byte[] data, uint protocol, uint command, uint connectionId)

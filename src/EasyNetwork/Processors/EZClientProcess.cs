@@ -107,11 +107,9 @@ namespace EasyNetwork.Processors
 				case EZProtocols.GET:
 					break;
 				case EZProtocols.SPECIFIED_USERS:
-					byte[] dataS = msg.Data;
-					ArrayList list = (ArrayList)IO.ByteArrayToObject (dataS);
+					ArrayList list = (ArrayList)IO.ByteArrayToObject (msg.Data);
 					int[] indicesS = (int[])list[1];
-					byte[] datasS = (byte[])list[0];
-					msg.Data = datasS;
+					msg.Data = (byte[])list[0];
 					EZNetwork.myNetwork.FireOnMessageReceived (msg, connectionId);
 					break;
 				default:

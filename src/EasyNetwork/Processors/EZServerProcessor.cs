@@ -102,11 +102,9 @@ namespace EasyNetwork.Processors
         /// <param name="msg">Message.</param>
         public static void execute_SPECIFIED_USERS(EZNetworkMessage msg)
         {
-            byte[] data = msg.Data;
-            ArrayList list = (ArrayList)IO.ByteArrayToObject(data);
+            ArrayList list = (ArrayList)IO.ByteArrayToObject(msg.Data);
             int[] indices = (int[])list[1];
-            byte[] datas = (byte[])list[0];
-            msg.Data = datas;
+            msg.Data = (byte[])list[0];
 			
             foreach (int i in indices)
             {
