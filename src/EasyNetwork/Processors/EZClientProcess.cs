@@ -108,7 +108,7 @@ namespace EasyNetwork.Processors
 					break;
 				case EZProtocols.SPECIFIED_USERS:
 					ArrayList list = (ArrayList)IO.ByteArrayToObject (msg.Data);
-					int[] indicesS = (int[])list[1];
+					int[] connectionIds = (int[])list[1];
 					msg.Data = (byte[])list[0];
 					EZNetwork.myNetwork.FireOnMessageReceived (msg, connectionId);
 					break;

@@ -103,14 +103,14 @@ namespace EasyNetwork.Processors
         public static void execute_SPECIFIED_USERS(EZNetworkMessage msg)
         {
             ArrayList list = (ArrayList)IO.ByteArrayToObject(msg.Data);
-            int[] indices = (int[])list[1];
+            int[] connectionIds = (int[])list[1];
             msg.Data = (byte[])list[0];
 			
-            foreach (int i in indices)
+            foreach (int id in connectionIds)
             {
-				if (i != EZNetwork.CurrentId)
+				if (id != EZNetwork.CurrentId)
                 {
-					EZNetwork.Send(msg.Data, new System.Int32[] {i}, msg.protocol, msg.command, msg.connectionId);
+					EZNetwork.Send(msg.Data, new System.Int32[] {id}, msg.protocol, msg.command, msg.connectionId);
                 }
                 else
                 {
