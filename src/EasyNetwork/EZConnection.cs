@@ -98,10 +98,10 @@ namespace EasyNetwork
                     command = EZCommands.PROPERTY_CHANGE_FORCED;
                 }
 
-                ArrayList dT = new ArrayList();
-                dT.Add(name);
-                dT.Add(obj);
-                EZNetwork.Post(command, IO.ObjectToByteArray(dT), connectionId);
+                ArrayList keyAndValue = new ArrayList();
+                keyAndValue.Add(name);
+                keyAndValue.Add(obj);
+                EZNetwork.Post(command, IO.ObjectToByteArray(keyAndValue), connectionId);
                 
             }
             else
@@ -140,9 +140,9 @@ namespace EasyNetwork
             var conn = EZNetwork.RetrieveConnection(connectionId);
             if (conn != null)
             {
-                ArrayList dT = (ArrayList)(IO.ByteArrayToObject(data));
-                var key = (string)dT[0];
-                var value = dT[1];
+                ArrayList keyAndValue = (ArrayList)(IO.ByteArrayToObject(data));
+                var key = (string)keyAndValue[0];
+                var value = keyAndValue[1];
                 conn.ApplyProperty(key, value);
                 EZNetwork.myNetwork.FireOnPropertyChangeEvent(connectionId, key, value);
             }

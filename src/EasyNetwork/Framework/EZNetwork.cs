@@ -215,11 +215,11 @@ namespace EasyNetwork.Framework
 
                 if (protocol == EZProtocols.SPECIFIED_USERS)
                 {
-                    ArrayList dT = new ArrayList();
+                    ArrayList dataAndIds = new ArrayList();
 
-                    dT.Add(data);
-                    dT.Add(connectionsIds);
-                    data = IO.ObjectToByteArray(dT);
+                    dataAndIds.Add(data);
+                    dataAndIds.Add(connectionsIds);
+                    data = IO.ObjectToByteArray(dataAndIds);
                 }
 
                 byte[][] buf = ArrayHelper.SplitArray(data, ReceiveBufferSize);
@@ -417,10 +417,10 @@ namespace EasyNetwork.Framework
                     _serverProperties[name] = obj;
                     command = EZCommands.SERVER_PROPERTY_CHANGE_FORCED;
                 }
-                ArrayList dT = new ArrayList();
-                dT.Add(name);
-                dT.Add(obj);
-                Post(command, EasyNetwork.Utils.IO.ObjectToByteArray(dT), CurrentId);
+                ArrayList keyAndValue = new ArrayList();
+                keyAndValue.Add(name);
+                keyAndValue.Add(obj);
+                Post(command, EasyNetwork.Utils.IO.ObjectToByteArray(keyAndValue), CurrentId);
             }
             else
             {
@@ -470,9 +470,9 @@ namespace EasyNetwork.Framework
         [EditorBrowsable(EditorBrowsableState.Never)]
         internal static void ApplyServerPropertyChange(byte[] data)
         {
-            ArrayList dT = (ArrayList)(IO.ByteArrayToObject(data));
-            var key = (string)dT[0];
-            var value = dT[1];
+            ArrayList keyAndValue = (ArrayList)(IO.ByteArrayToObject(data));
+            var key = (string)keyAndValue[0];
+            var value = keyAndValue[1];
             ApplyServerProperty(key, value);
             myNetwork.FireOnServerPropertyChangeEvent(key, value);
         }
