@@ -47,17 +47,17 @@ namespace EasyNetwork.Utils
         /// <returns>string taken from array data</returns>
         public static string ConvertToString<T>(this T[] data)
         {
-            string temp = string.Empty;
+            string text = string.Empty;
 
-            temp += "[";
+            text += "[";
             for (var i = 0; i < data.Length; i++)
             {
                 if (i != 0)
-                    temp += ", ";
-                temp += data[i];
+                    text += ", ";
+                text += data[i];
             }
-            temp += "]";
-            return temp;
+            text += "]";
+            return text;
         }
         /// <summary>
         /// returns a string array from the specified data
@@ -103,13 +103,13 @@ namespace EasyNetwork.Utils
 
         public static string GetStringFormat<TKey, TValue>(this Dictionary<TKey, TValue> original)
         {
-            string temp = "{ \n";
+            string text = "{ \n";
             foreach (TKey key in original.Keys)
             {
-                temp += key + ": " + original[key] + "\n";
+                text += key + ": " + original[key] + "\n";
             }
-            temp += " }";
-            return temp;
+            text += " }";
+            return text;
         }
     }
 
