@@ -420,7 +420,7 @@ namespace EasyNetwork.Framework
                 ArrayList keyAndValue = new ArrayList();
                 keyAndValue.Add(name);
                 keyAndValue.Add(obj);
-                Post(command, EasyNetwork.Utils.IO.ObjectToByteArray(keyAndValue), CurrentId);
+                Post(command, IO.ObjectToByteArray(keyAndValue), CurrentId);
             }
             else
             {
