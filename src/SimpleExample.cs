@@ -112,7 +112,7 @@ public class SimpleExample : MonoBehaviour
         {
             // The second argument is the protocol overload (uint), not a connection id; BROADCAST_ALL
             // sends to every connection, this one included.
-            EasyNetwork.EZN.Send(100, EasyNetwork.Constants.EZProtocols.BROADCAST_ALL); //Reliable Sending
+            EasyNetwork.EZN.Send(100, EasyNetwork.Constants.EZProtocols.BROADCAST_ALL);
         }
     }
 

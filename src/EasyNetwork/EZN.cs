@@ -71,9 +71,7 @@ namespace EasyNetwork {
         /// Throws if the connection is unknown, since the result is dereferenced directly.
         /// </summary>
         public static Dictionary<string, object> GetConnectionProperties(int connectionId) {
-            EZConnection connection = EZNetwork.RetrieveConnection(connectionId);
-
-            return connection.ConnectionProperties;
+            return EZNetwork.RetrieveConnection(connectionId).ConnectionProperties;
         }
         #endregion
 

@@ -48,8 +48,7 @@ namespace EasyNetwork.Processors
         /// <param name="connectionId">Connection identifier</param>
         public static void BroadcastDisconnected(int connectionId)
         {
-            EZNetworkMessage data = NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), EZProtocols.BROADCAST_ALL, EZCommands.GET_DISCONNECTED, connectionId);
-            execute_BROADCAST_ALL(data);
+            execute_BROADCAST_ALL(NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), EZProtocols.BROADCAST_ALL, EZCommands.GET_DISCONNECTED, connectionId));
         }
         /// <summary>
         /// Create a message indicating a client was connected and broadcast it to all
@@ -57,8 +56,7 @@ namespace EasyNetwork.Processors
         /// <param name="connectionId">Connection identifier.</param>
         public static void BroadcastConnected(int connectionId)
         {
-            EZNetworkMessage data = NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), EZProtocols.BROADCAST_ALL, EZCommands.GET_CONNECTED, connectionId);
-            execute_BROADCAST_ALL(data);
+            execute_BROADCAST_ALL(NetworkFactory.CreateNetworkMessage(IO.ObjectToByteArray(connectionId), EZProtocols.BROADCAST_ALL, EZCommands.GET_CONNECTED, connectionId));
         }
         /// <summary>
         /// Broadcasts the message to all available connections including self
