@@ -371,11 +371,11 @@ public class ClientControl : MonoBehaviour {
         GameObject.Find("GameControl").GetComponent<JYHControl>().LoadJYH();
     }
 
-    public void BuyYL(YLShopMsg tempMsg) {
-        EZN.Send("[购买妖灵]" + OnTimePlayer.zhanghao + "|" + JsonMapper.ToJson(tempMsg), 0);
+    public void BuyYL(YLShopMsg shopMsg) {
+        EZN.Send("[购买妖灵]" + OnTimePlayer.zhanghao + "|" + JsonMapper.ToJson(shopMsg), 0);
     }
-    public void BuyZTZ2_3(YLShopMsg tempMsg) {
-        EZN.Send("[猪蹄子小宝箱]" + OnTimePlayer.zhanghao + "|" + JsonMapper.ToJson(tempMsg), 0);
+    public void BuyZTZ2_3(YLShopMsg shopMsg) {
+        EZN.Send("[猪蹄子小宝箱]" + OnTimePlayer.zhanghao + "|" + JsonMapper.ToJson(shopMsg), 0);
     }
     public void GetYL(string ylName, int size) {
         for (int i = 0; i < size; i++) {

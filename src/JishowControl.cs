@@ -34,11 +34,11 @@ public class JishowControl : MonoBehaviour {
             return;
         }
 
-        PMHInfo tempMsg = new PMHInfo();
-        tempMsg._name = OnTimePlayer.zhanghao;
-        tempMsg._jiage = price.text;
-        tempMsg._yaoling = yaoling;
-        GameObject.Find("ScriptsControl").GetComponent<ClientControl>().SendMsg("[寄售]" + LitJson.JsonMapper.ToJson(tempMsg));
+        PMHInfo lot = new PMHInfo();
+        lot._name = OnTimePlayer.zhanghao;
+        lot._jiage = price.text;
+        lot._yaoling = yaoling;
+        GameObject.Find("ScriptsControl").GetComponent<ClientControl>().SendMsg("[寄售]" + LitJson.JsonMapper.ToJson(lot));
         jishouUI.SetActive(false);
     }
 

@@ -145,9 +145,9 @@ public class LoadMessage : MonoBehaviour {
 
             if (GameGift.fbGift.Contains("[获取金币]"))
             {
-                string[] tempList = GameGift.fbGift.Split('|');
+                string[] parts = GameGift.fbGift.Split('|');
 
-                int exGX = int.Parse(tempList[1]) / 10;
+                int exGX = int.Parse(parts[1]) / 10;
 
                 if (OnTimePlayer.juntuan != null)
                 {

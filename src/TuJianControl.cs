@@ -73,9 +73,9 @@ public class TuJianControl : MonoBehaviour
     /// <summary>
     /// 设置信息
     /// </summary>
-    public void SetMsg(YaoLing tempYL, string _jieshao, string _shangcheng)
+    public void SetMsg(YaoLing yaoling, string _jieshao, string _shangcheng)
     {
-        _temp = tempYL;
+        _temp = yaoling;
         jieshao = _jieshao;
         shangpinURL = _shangcheng;
 

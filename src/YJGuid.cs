@@ -27,9 +27,9 @@ public class YJGuid : MonoBehaviour
     /// <summary>
     /// 初始化
     /// </summary>
-    public void Init(YouJianInfo temp)
+    public void Init(YouJianInfo mail)
     {
-        info = temp;
+        info = mail;
         yaolingTitle.text = info._yaoling.zhongzu;
         xingji.text = ((int)float.Parse(info._yaoling.xing) / 100) + "星(" + info._yaoling.xing + ")";
         yaolingImage.sprite = Resources.Load<Sprite>(info._yaoling.zhongzu + "Image");

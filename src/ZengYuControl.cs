@@ -34,9 +34,9 @@ public class ZengYuControl : MonoBehaviour
     /// <summary>
     /// 打开界面
     /// </summary>
-    public void OpenZengYu(YaoLing temp)
+    public void OpenZengYu(YaoLing yaoling)
     {
-        _yaoling = temp;
+        _yaoling = yaoling;
         jieshouzhe.text = string.Empty;
         zengyuUI.SetActive(true);
     }
