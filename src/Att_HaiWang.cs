@@ -49,8 +49,8 @@ public class Att_HaiWang : MonoBehaviour {
     {
         if (t <= 0)
         {
-            GameObject temp = Instantiate(Resources.Load("ShanXianS")) as GameObject;
-            Destroy(temp, 3.0f);
+            GameObject audioClip = Instantiate(Resources.Load("ShanXianS")) as GameObject;
+            Destroy(audioClip, 3.0f);
 
             GameObject audio = Instantiate(Resources.Load("haiwangBGM")) as GameObject;
             Destroy(audio, 3.0f);
@@ -58,9 +58,9 @@ public class Att_HaiWang : MonoBehaviour {
             t = cd;
 
             // Player and decoy trade places through a temporary copy of the player's position.
-            Vector3 temp2 = player.position;
+            Vector3 playerPosition = player.position;
             player.position = haiwang.transform.position;
-            haiwang.transform.position = temp2;
+            haiwang.transform.position = playerPosition;
         }
     }
 

@@ -23,7 +23,7 @@ namespace PolygonArsenal{
 		
 		IEnumerator EffectLoop()
 		{
-			GameObject effectPlayer = (GameObject)GameObject.Instantiate(chosenEffect);
+			GameObject effectPlayer = GameObject.Instantiate(chosenEffect);
 			effectPlayer.transform.position = transform.position;	
 			yield return new WaitForSeconds(loopTimeLimit);		
 			Destroy(effectPlayer);	
