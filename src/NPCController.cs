@@ -28,7 +28,7 @@ public class NPCController : OrganicObjectAdapter {
         get { return (NPCState)OrganicObjectInfoAggregate.State; }
         set {
             OrganicObjectInfoAggregate.State = (uint)value;
-            ApplyAllAggregateTransformDataMemembers();
+            ApplyAllAggregateTransformDataMembers();
             InvokeServerUpdate();
         }
     }

@@ -40,13 +40,13 @@ public static class NetworkNPCFactory
         var npcIndex = RetrieveNPCIndex(npcAggregate.Id);
         var prefab = NetworkTransformFactory.Instance.npcPrefabs[npcIndex];
         npc = GameObject.Instantiate(prefab);
-        var cont = npc.GetComponent<NPCController>();
-        cont.OrganicObjectInfoAggregate = npcAggregate;
+        var controller = npc.GetComponent<NPCController>();
+        controller.OrganicObjectInfoAggregate = npcAggregate;
         npc.name = npcAggregate.Id;
-        NPCs.Add(npcAggregate.Id, cont);
+        NPCs.Add(npcAggregate.Id, controller);
         npc.SetParent(EnvironmentController.Instance.npcs);
         //Show Summon Message
-        NetworkController.Instance.DisplayMessage($"{cont.Name} has been summoned!");
+        NetworkController.Instance.DisplayMessage($"{controller.Name} has been summoned!");
         return npc;
     }
 

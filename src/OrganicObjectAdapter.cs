@@ -38,15 +38,14 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
         get { return OrganicObjectInfoAggregate.State; }
         set {
             OrganicObjectInfoAggregate.State = value;
-            ApplyAllAggregateTransformDataMemembers();
+            ApplyAllAggregateTransformDataMembers();
         }
     }
 
     public void UpdateGraphicallyFromAggregate() {
         if (OrganicObjectInfoAggregate != null) {
             transform.position = OrganicObjectInfoAggregate.CurrentPosition;
-            Quaternion quaternion = Quaternion.Euler(new Vector3(0f, OrganicObjectInfoAggregate.Rotation, 0f));
-            RenderObject.rotation = quaternion;
+            RenderObject.rotation = Quaternion.Euler(new Vector3(0f, OrganicObjectInfoAggregate.Rotation, 0f));
         }
     }
 
@@ -59,7 +58,7 @@ public abstract class OrganicObjectAdapter : MonoBehaviour {
         AnimationControl();
     }
 
-    public void ApplyAllAggregateTransformDataMemembers() {
+    public void ApplyAllAggregateTransformDataMembers() {
         OrganicObjectInfoAggregate.CurrentPosition = transform.position;
         OrganicObjectInfoAggregate.Rotation = RenderObject.rotation.eulerAngles.y;
     }

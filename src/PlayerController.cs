@@ -173,7 +173,7 @@ public class PlayerController : OrganicObjectAdapter {
     /// position and rotation.
     /// </summary>
     public void InvokeClientUpdate() {
-        ApplyAllAggregateTransformDataMemembers();
+        ApplyAllAggregateTransformDataMembers();
         EasyNetwork.EZN.ForceCurrentProperty("OrganicObjectInfo", OrganicObjectInfoAggregate);
     }
 }
