@@ -101,14 +101,14 @@ public class MMOController : MonoBehaviour
         }
         else
         {
-            SendPropertyChangeToPlayer(connectionId, key, value);
+            ApplyPropertyChangeToPlayer(connectionId, key, value);
         }
     }
 
     /// <summary>
-    /// Sends the property change.
+    /// Applies the property change to the player.
     /// </summary>
-    void SendPropertyChangeToPlayer(int connectionId, string key, object value)
+    void ApplyPropertyChangeToPlayer(int connectionId, string key, object value)
     {        
         NetworkPlayerFactory.ApplyPropertyChange(connectionId, key, value);
     }
